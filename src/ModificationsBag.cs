@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using SD = System.Diagnostics;
+
+namespace ZENLARIX.LandXml {
+	public class ModificationsBag {
+		internal IEnumerable<ModificationBag> Items {
+			get { return _Items; }
+		}
+
+		private List<ModificationBag> _Items = new List<ModificationBag>();
+
+		public ModificationsBag() {
+		}
+		public ModificationsBag(ModificationsBag other) {
+			if (other == null) throw new ArgumentNullException();
+			foreach (ModificationBag modification in other.Items) {
+				_Items.Add(modification);
+			}
+		}
+
+		private void Add(ModificationBag elm) {
+			// Only Feature elements are deduplicated, and a repeated Feature moves to the end of
+			// the list; other tags may appear more than once.
+			if (elm.XmlElement.Tag == "Feature" && _Items.Contains(elm)) {
+				_Items.Remove(elm);
+			}
+
+			_Items.Add(elm);
+			Log(elm);
+		}
+
+		public void AddElement(XmlElement parent, XmlElement element) {
+			if (parent == null || element == null) {
+				throw new ArgumentNullException();
+			}
+
+			ModificationBag item = new ModificationBag(element, ModificationBag.Modification.Add);
+			// An added element is anchored at its parent's position, so it is inserted when the
+			// writer reaches that parent.
+			item.LineNumber = parent.LineNumber;
+			item.LinePosition = parent.LinePosition;
+
+			_Items.Add(item);
+			Log(item);
+		}
+
+		public void ReplaceElement(XmlElement element) {
+			if (element == null) {
+				throw new ArgumentNullException();
+			}
+
+			ModificationBag item = new ModificationBag(element, ModificationBag.Modification.Replace);
+			_Items.Add(item);
+			Log(item);
+		}
+
+		public void ReplaceElementHeader(XmlElement element) {
+			if (element == null) {
+				throw new ArgumentNullException();
+			}
+
+			ModificationBag item = new ModificationBag(element, ModificationBag.Modification.ReplaceHeader);
+			_Items.Add(item);
+			Log(item);
+		}
+
+		public void RemoveElement(XmlElement element) {
+			if (element == null) {
+				throw new ArgumentNullException();
+			}
+
+			ModificationBag item = new ModificationBag(element, ModificationBag.Modification.Delete);
+			_Items.Add(item);
+			Log(item);
+		}
+
+		public void Clear() {
+			_Items.Clear();
+		}
+		public bool Apply(XmlTextReader reader, XmlTextWriter writer, XmlElement.WriteMethod method) {
+			if (reader == null || writer == null) {
+				throw new ArgumentNullException();
+			}
+			// Check if no modification
+			if (_Items.Count == 0) {
+				return SaveWithoutModification(reader, writer);
+			}
+
+			// Sort with placed in the document
+			_Items.Sort();
+
+			// Look for first modification to apply with line info
+			List<ModificationBag>.Enumerator enumerator = _Items.GetEnumerator();
+			ModificationBag modification = null;
+			int actLine = -1;
+			int actPosition = -1;
+			while (enumerator.MoveNext()) {
+				modification = enumerator.Current;
+				// Entries with zero for line or position have no place in the source, so they are
+				// skipped and never applied.
+				if (modification.LineNumber != 0 && modification.LinePosition != 0) {
+					break;
+				}
+			}
+			// All items doesn't have line info, then do nothing
+			if (enumerator.Current == null) {
+				return SaveWithoutModification(reader, writer);
+			}
+			// Get line info
+			actLine = modification.LineNumber;
+			actPosition = modification.LinePosition;
+
+			try {
+				reader.WhitespaceHandling = WhitespaceHandling.None;
+				bool skipRead = false;
+				Dictionary<string, Queue<XmlElement>> elementBefore = new Dictionary<string, Queue<XmlElement>>();
+
+				// Read all xml and insert
+				while (skipRead || reader.Read()) {
+					skipRead = false;
+					switch (reader.NodeType) {
+						case XmlNodeType.Element:
+							// The reader must keep line information, which XmlTextReader provides,
+							// so element positions can be matched against the stored line and
+							// position.
+							if (actLine != reader.LineNumber || actPosition != reader.LinePosition) {
+								// If not the line, only copy
+								XmlUtils.WriteTag(writer, reader);
+							} else {
+								// Let program when to next modification
+								switch (modification.ModificationType) {
+									case ModificationBag.Modification.ReplaceHeader:
+										modification.XmlElement.WriteHeader(writer, method);
+										writer.Flush();
+										// ReadStartElement already moves to the next node, so
+										// skipRead stops the loop from reading again and losing
+										// that node.
+										reader.ReadStartElement();
+										skipRead = true;
+										break;
+
+									case ModificationBag.Modification.Replace:
+										// Has child?
+										if (!reader.IsEmptyElement) {
+											// Skip leaves the reader on the node after the end
+											// tag, so that node must be processed without another
+											// Read.
+											reader.Skip();
+											skipRead = true;
+										}
+										modification.XmlElement.Write(writer, method);
+										break;
+
+									case ModificationBag.Modification.Add:
+										Queue<XmlElement> queue;
+										// Added children are queued under the parent's name and
+										// written just before that parent's end tag, so they
+										// become its last children.
+										if (!elementBefore.TryGetValue(reader.Name, out queue)) {
+											queue = new Queue<XmlElement>();
+											elementBefore.Add(reader.Name, queue);
+										}
+										queue.Enqueue(modification.XmlElement);
+
+										if (!reader.IsEmptyElement) {
+											XmlUtils.WriteTag(writer, reader);
+										} else {
+											// A self-closing parent is opened as a full element
+											// here; it has no end-element node in the source, so
+											// its queued children wait for the next end tag with
+											// the same name.
+											writer.WriteStartElement(reader.LocalName);
+											if (reader.HasAttributes) {
+												writer.WriteAttributes(reader, false);
+											}
+											if (reader.HasValue) {
+												writer.WriteString(reader.Value);
+											}
+										}
+										break;
+
+									case ModificationBag.Modification.Delete:
+										if (!reader.IsEmptyElement) {
+											reader.Skip();
+											skipRead = true;
+										}
+										break;
+								}
+
+								// go to next element
+								while (enumerator.MoveNext()) {
+									modification = enumerator.Current;
+									if (modification.LineNumber != actLine || modification.LinePosition != actPosition) {
+										break;
+									}
+								}
+
+								// Set the next position
+								if (enumerator.Current == null) {
+									// Minus one never matches a reader line, so no further element
+									// is treated as modified.
+									actLine = -1;
+								} else {
+									actLine = modification.LineNumber;
+									actPosition = modification.LinePosition;
+								}
+							}
+							break;
+						case XmlNodeType.EndElement:
+							if (elementBefore.Count > 0) {
+								Queue<XmlElement> queue;
+								if (elementBefore.TryGetValue(reader.Name, out queue)) {
+									foreach (XmlElement elm in queue) {
+										elm.Write(writer, method);
+									}
+									elementBefore.Remove(reader.Name);
+								}
+							}
+							writer.WriteEndElement();
+							break;
+						case XmlNodeType.Text:
+							writer.WriteString(reader.Value);
+							break;
+						case XmlNodeType.XmlDeclaration:
+							writer.WriteStartDocument();
+							break;
+						default:
+							writer.WriteNode(reader, false);
+							break;
+					}
+				}
+			} catch (XmlException e) {
+				ZENLARIX.Diagnostic.Log.Error(e, this.ToString());
+				return false;
+			} catch (Exception e) {
+				ZENLARIX.Diagnostic.Log.Error(e, this.ToString());
+				return false;
+			} finally {
+				// The reader and writer are always closed here, whether the copy succeeds or
+				// fails, so the caller must not use them afterwards.
+				if (reader != null) reader.Close();
+				if (writer != null) writer.Close();
+			}
+
+			return true;
+		}
+
+		private bool SaveWithoutModification(XmlTextReader reader, XmlTextWriter writer) {
+			SD.Trace.WriteLine("No modification, then write all landxml");
+
+			try {
+				// this copy all document
+				writer.WriteNode(reader, false);
+			} catch (System.Xml.XmlException e) {
+				ZENLARIX.Diagnostic.Log.Error(e, "LandXmlUpdater.SaveWithoutModification");
+				return false;
+			} catch (Exception e) {
+				ZENLARIX.Diagnostic.Log.Error(e, "LandXmlUpdater.SaveWithoutModification");
+				return false;
+			} finally {
+				if (reader != null) reader.Close();
+				if (writer != null) writer.Close();
+			}
+
+			return true;
+		}
+
+		private void Log(ModificationBag elm) {
+		}
+	}
+}
