@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Xml;
-using ZENLARIX.Utils;
+using ZENLARIX.Diagnostic;
 
 namespace ZENLARIX.LandXml
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZENLARIX.Geometry;
-using LGO;
 
 namespace ZENLARIX.LandXml
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using System.Diagnostics;
-using ZENLARIX.Utils;
 using ZENLARIX;
 
 namespace ZENLARIX.LandXml

@@ -330,7 +330,7 @@ namespace ZENLARIX.LandXml
             // write <Profile>
             if (m_ProfileCollection != null)
             {
-                foreach (XmlCoordGeom geom in m_ProfileCollection)
+                foreach (XmlProfile geom in m_ProfileCollection)
                 {
                     geom.Write(writer, method);
                 }
@@ -373,7 +373,7 @@ namespace ZENLARIX.LandXml
             // write <Profile>
             if (m_ProfileCollection != null)
             {
-                foreach (XmlCoordGeom geom in m_ProfileCollection)
+                foreach (XmlProfile geom in m_ProfileCollection)
                 {
                     geom.Write(writer, method);
                 }
@@ -389,8 +389,7 @@ namespace ZENLARIX.LandXml
                 _tunnelProfiles.Write(writer, method);
             }
 
-            // Adds a Viewer feature so the disabled state survives a reload. Each save of a
-            // disabled alignment adds another one.
+            // Replaces the Viewer feature so the disabled state, and only it, survives a reload.
             AddEnableProperty();
 
             // write <Feature>
@@ -429,6 +428,7 @@ namespace ZENLARIX.LandXml
 
         private void AddEnableProperty()
         {
+            _featureCollection.RemoveAll(delegate(XmlFeature f) { return f.Code == ViewerFeature; });
             if( !IsEnable )
             {
                 XmlFeature viewerFeature = new XmlFeature(ViewerFeature, this);

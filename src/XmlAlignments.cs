@@ -124,6 +124,15 @@ namespace ZENLARIX.LandXml
             return null;
         }
 
+        /// <summary>
+        /// An alignment set has no single geometry, so callers must work on the individual
+        /// alignments instead.
+        /// </summary>
+        public override IGeometry GetGeometry()
+        {
+            throw new System.NotSupportedException();
+        }
+
         public bool HasCrossSections()
         {
             foreach (XmlAlignment align in m_AlignmentCollection)

@@ -168,7 +168,7 @@ namespace ZENLARIX.LandXml
 
 				switch (oNode.Name)
 				{
-                    case PntList2DTag:
+                    case XmlIrregularLine.PntList2DTag:
 	                    // This advances to the text node that holds the coordinates. An empty
 	                    // point list element has no text node, so the loop runs on past it.
 	                    while ( XmlNodeType.Text != oNode.NodeType)
@@ -178,7 +178,7 @@ namespace ZENLARIX.LandXml
                         XmlUtils.GetPointCollection(Geometry.List, oNode.Value, false);
                     	oNode.Read();
 						break;
-                    case PntList3DTag:
+                    case XmlIrregularLine.PntList3DTag:
                         while (XmlNodeType.Text != oNode.NodeType)
                             oNode.Read();
                         XmlUtils.GetPointCollection(Geometry.List, oNode.Value, true);
@@ -194,6 +194,19 @@ namespace ZENLARIX.LandXml
         }
 
         #endregion
+
+        public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
+        {
+            base.WriteHeader(writer, method);
+            if (m_Name != null) writer.WriteAttributeString(NameAttr, m_Name);
+            writer.WriteAttributeString(BndTypeAttr, _BoundaryType.ToString().ToLowerInvariant());
+            writer.WriteAttributeString(EdgeTrimAttr, _EdgeTrim ? "true" : "false");
+        }
+
+        protected override void WriteContent(XmlTextWriter writer, WriteMethod method)
+        {
+            XmlUtils.WritePointList(writer, Geometry.List);
+        }
 
         // ===========================================================
         //                            Draw

@@ -81,7 +81,20 @@ namespace ZENLARIX.LandXml
         public override void Write(XmlTextWriter writer, WriteMethod method)
         {
             if (!this.IsEnable) { return; }
-            throw new System.InvalidOperationException("todo:");
+            base.Write(writer, method);
+        }
+
+        public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
+        {
+            base.WriteHeader(writer, method);
+            if (m_Name != null) writer.WriteAttributeString(NameAttr, m_Name);
+            if (m_Code != null) writer.WriteAttributeString(CodeAttr, m_Code);
+            if (m_Desc != null) writer.WriteAttributeString(DescAttr, m_Desc);
+        }
+
+        protected override void WriteContent(XmlTextWriter writer, WriteMethod method)
+        {
+            writer.WriteString(XmlUtils.PointToString(this.Geometry));
         }
 
         public override void Draw(System.Drawing.Graphics g, XmlDrawProperties prop)
@@ -91,7 +104,7 @@ namespace ZENLARIX.LandXml
             int Y = (int)prop.TransformY(this.Geometry.Y);
 
             // A plain cross is drawn when no icon symbol is configured.
-            if ((prop.XmlCgPoint.Symbol) != MakeIcons.IconSymbol.None)
+            if ((prop.XmlCgPoint.Symbol) != MakeIcons.Icons.None)
             {
                 MakeIcons.DrawIcon(prop.XmlCgPoint.Symbol, g, X, Y, prop.Pen, null);
             }

@@ -87,6 +87,13 @@ namespace ZENLARIX.LandXml {
 			base.Read(oNode);
 		}
 
+		public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
+		{
+			base.WriteHeader(writer, method);
+			writer.WriteAttributeString(LengthAttr, ToString(Length));
+			writer.WriteAttributeString(RadiusAttr, ToString(Radius));
+		}
+
 		public override string ToString()
 		{
 			return string.Format("{0} Length: {1:f4} Radius: {2:f4}", base.ToString(), Length, Radius);

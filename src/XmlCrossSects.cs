@@ -236,8 +236,8 @@ namespace ZENLARIX.LandXml
                                 // Set the name of each vertex found
                                 foreach (CrVertex vertex in currLayer.CrVertexCollection)
                                 {
-                                    itName.MoveNext();
-                                    vertex.Name = (string)itName.Current;
+                                    // A vertex past the end of the name list keeps no name.
+                                    vertex.Name = itName.MoveNext() ? (string)itName.Current : string.Empty;
                                     // Counts how often this name appears in the whole comma list.
                                     // Any count above 1 marks the station as holding duplicates,
                                     // but all names are still assigned.
@@ -363,7 +363,7 @@ namespace ZENLARIX.LandXml
             {
                 return;
             }
-            if ((method == XmlElement.WriteMethod.Export) && (LayersToExportCollection.Count <= 0))
+            if ((method == XmlElement.WriteMethod.ExportXml) && (LayersToExportCollection.Count <= 0))
             {
                 return;
             }
@@ -445,6 +445,25 @@ namespace ZENLARIX.LandXml
                 writer.WriteEndElement();
             }
             writer.WriteEndElement();
+        }
+
+        public override void Draw(Graphics g, XmlDrawProperties properties)
+        {
+            foreach (string layerName in m_LayerNameCollection)
+            {
+                foreach (XmlGeometry geometry in GenerateCrossSections(layerName))
+                {
+                    geometry.Draw(g, properties);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A set of cross sections has no single geometry; GenerateCrossSections gives their lines.
+        /// </summary>
+        public override IGeometry GetGeometry()
+        {
+            throw new NotSupportedException();
         }
 
         #region Enumeration Methods

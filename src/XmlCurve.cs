@@ -108,7 +108,11 @@ namespace ZENLARIX.LandXml {
 
 		public override void Write(XmlTextWriter writer, WriteMethod method)
 		{
-			throw new NotImplementedException();
+			WriteHeader(writer, method);
+			XmlUtils.WritePoint(writer, StartTag, Geometry.PointStart);
+			XmlUtils.WritePoint(writer, CenterTag, Geometry.Center);
+			XmlUtils.WritePoint(writer, EndTag, Geometry.PointEnd);
+			writer.WriteEndElement();
 		}
 
 		public override void WriteHeader(XmlTextWriter writer, WriteMethod method)

@@ -123,6 +123,41 @@ namespace ZENLARIX.LandXml
             }
         }
 
+        public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
+        {
+            base.WriteHeader(writer, method);
+            if (m_Name != null) writer.WriteAttributeString(NameAttr, m_Name);
+            writer.WriteAttributeString("surfType", "TIN");
+        }
+
+        /// <summary>
+        /// Vertices by their ids, and faces by those ids in the order GetFace reads them.
+        /// </summary>
+        protected override void WriteContent(XmlTextWriter writer, WriteMethod method)
+        {
+            writer.WriteStartElement("Pnts");
+            foreach (ZENLARIX.Geometry.Vertex vertex in Geometry.VertexCollection)
+            {
+                writer.WriteStartElement("P");
+                writer.WriteAttributeString("id", XmlConvert.ToString(vertex.Id));
+                writer.WriteString(XmlUtils.PointToString(vertex));
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("Faces");
+            foreach (ZENLARIX.Geometry.Face face in Geometry.FaceCollection)
+            {
+                writer.WriteElementString("F", string.Format("{0} {1} {2}", Geometry.VertexCollection[face.Pt2].Id,
+                    Geometry.VertexCollection[face.Pt1].Id, Geometry.VertexCollection[face.Pt3].Id));
+            }
+            writer.WriteEndElement();
+        }
+
+        public override ZENLARIX.Geometry.IGeometry GetGeometry()
+        {
+            return Geometry;
+        }
+
         public override void Draw(Graphics g, XmlDrawProperties properties)
         {
       

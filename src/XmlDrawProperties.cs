@@ -6,6 +6,14 @@ using System.Drawing;
 namespace ZENLARIX.LandXml
 {
 	/// <summary>
+	/// Indexes of the LGO palette that CreateLGOPenCollection builds.
+	/// </summary>
+	public static class PenColor
+	{
+		public const int YELLOW = 25;
+	}
+
+	/// <summary>
 	/// Summary description for XmlDrawProperties.
 	/// </summary>
 	public class XmlDrawProperties : IDisposable, ICloneable

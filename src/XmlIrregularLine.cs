@@ -126,6 +126,13 @@ namespace ZENLARIX.LandXml
             base.WriteHeader(writer, method);
         }
 
+        protected override void WriteContent(XmlTextWriter writer, WriteMethod method)
+        {
+            XmlUtils.WritePoint(writer, StartTag, Geometry.PointStart);
+            XmlUtils.WritePoint(writer, EndTag, Geometry.PointEnd);
+            XmlUtils.WritePointList(writer, Geometry.List);
+        }
+
         public override void Draw(Graphics g, XmlDrawProperties properties)
         {
             int i = 0;

@@ -94,6 +94,12 @@ namespace ZENLARIX.LandXml
             base.WriteHeader(writer, method);
         }
 
+        protected override void WriteContent(XmlTextWriter writer, LandXml.XmlElement.WriteMethod method)
+        {
+            XmlUtils.WritePoint(writer, StartTag, Geometry.PointStart);
+            XmlUtils.WritePoint(writer, EndTag, Geometry.PointEnd);
+        }
+
         public override void Draw(Graphics g, XmlDrawProperties prop)
         {
             // Coordinates are truncated toward zero when cast to int after transformation.

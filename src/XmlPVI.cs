@@ -80,6 +80,14 @@ namespace ZENLARIX.LandXml
 			_Height = point.X;
 		}
 
+		/// <summary>
+		/// Station first, as Read takes it.
+		/// </summary>
+		protected override void WriteContent(XmlTextWriter writer, WriteMethod method)
+		{
+			writer.WriteString(ToString(_Station) + " " + ToString(_Height));
+		}
+
 		public override string ToString()
 		{
 			return string.Format("Station: {0:f4} Height: {1:f4}",Station,Height);

@@ -67,6 +67,12 @@ namespace ZENLARIX.LandXml
             base.Read(oNode);
         }
 
+        public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
+        {
+            base.WriteHeader(writer, method);
+            writer.WriteAttributeString(LengthAttr, ToString(Length));
+        }
+
         public override string ToString()
         {
             // The length is printed with four decimals, so 12.5 shows as 12.5000.

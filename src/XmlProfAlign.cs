@@ -115,8 +115,17 @@ namespace ZENLARIX.LandXml
 
         public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
         {
-            writer.WriteStartElement(Tag);
             base.WriteHeader(writer, method);
+            if (m_Name != null)
+                writer.WriteAttributeString(NameAttr, m_Name);
+        }
+
+        protected override void WriteContent(XmlTextWriter writer, WriteMethod method)
+        {
+            foreach (XmlPVI pvi in _PviCollection)
+            {
+                pvi.Write(writer, method);
+            }
         }
 
         /// <summary>
@@ -621,6 +630,7 @@ namespace ZENLARIX.LandXml
 
             public void Draw(Graphics g, XmlDrawProperties prop)
             {
+                XmlProfAlign.Draw(g, prop, GetGeometry());
             }
 
             public override string ToString()

@@ -200,7 +200,10 @@ namespace ZENLARIX.LandXml {
 
 		public override void Write(XmlTextWriter writer, WriteMethod method)
 		{
-			throw new NotImplementedException();
+			WriteHeader(writer, method);
+			XmlUtils.WritePoint(writer, StartTag, Geometry.PointStart);
+			XmlUtils.WritePoint(writer, EndTag, Geometry.PointEnd);
+			writer.WriteEndElement();
 		}
 
 		public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
@@ -222,12 +225,17 @@ namespace ZENLARIX.LandXml {
 			writer.WriteString(ToString(this.Geometry.Length));
 			writer.WriteEndAttribute();
 
+			// An infinite radius, a tangent end, is written as the schema's INF that Read checks for.
 			writer.WriteStartAttribute(RadiusStartAttr, null);
-			writer.WriteString(ToString(this.Geometry.RadiusStart));
+			writer.WriteString(double.IsInfinity(this.Geometry.RadiusStart) ? InfValue : ToString(this.Geometry.RadiusStart));
 			writer.WriteEndAttribute();
 
 			writer.WriteStartAttribute(RadiusEndAttr, null);
-			writer.WriteString(ToString(this.Geometry.RadiusEnd));
+			writer.WriteString(double.IsInfinity(this.Geometry.RadiusEnd) ? InfValue : ToString(this.Geometry.RadiusEnd));
+			writer.WriteEndAttribute();
+
+			writer.WriteStartAttribute(DirStartAttr, null);
+			writer.WriteString(ToString(this.Geometry.Direction));
 			writer.WriteEndAttribute();
 		}
 

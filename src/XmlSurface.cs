@@ -115,12 +115,12 @@ namespace ZENLARIX.LandXml {
 							switch (oNode.Name) {
 								case "PntList2D":
 									while (oNode.NodeType != XmlNodeType.Text) oNode.Read();
-									XmlUtils.GetPointCollection(breakLine.Geometry, oNode.Value, false);
+									XmlUtils.GetPointCollection(breakLine.Geometry.List, oNode.Value, false);
 									oNode.Read();
 									break;
 								case "PntList3D":
 									while (oNode.NodeType != XmlNodeType.Text) oNode.Read();
-									XmlUtils.GetPointCollection(breakLine.Geometry, oNode.Value, true);
+									XmlUtils.GetPointCollection(breakLine.Geometry.List, oNode.Value, true);
 									oNode.Read();
 									break;
 							}
@@ -143,7 +143,21 @@ namespace ZENLARIX.LandXml {
 
 		public override void Write(XmlTextWriter writer, WriteMethod method)
 		{
-			throw new InvalidOperationException("todo:");					
+			WriteHeader(writer, method);
+			writer.WriteStartElement("SourceData");
+			writer.WriteStartElement("Boundaries");
+			foreach (XmlBoundary boundary in this.Boundaries) boundary.Write(writer, method);
+			writer.WriteEndElement();
+			writer.WriteStartElement("Breaklines");
+			foreach (XmlIrregularLine line in this.BreakLines) {
+				writer.WriteStartElement(BreaklineTag);
+				XmlUtils.WritePointList(writer, line.Geometry.List);
+				writer.WriteEndElement();
+			}
+			writer.WriteEndElement();
+			writer.WriteEndElement();
+			this.m_Definition.Write(writer, method);
+			writer.WriteEndElement();
 		}
 
 		public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
@@ -170,7 +184,7 @@ namespace ZENLARIX.LandXml {
 
 		public override Geometry.IGeometry GetGeometry()
 		{
-			throw new NotImplementedException();
+			return this.m_Definition.GetGeometry();
 		}
 
 		private void WriteAlignmentTag(XmlTextWriter writer)

@@ -87,7 +87,21 @@ namespace ZENLARIX.LandXml
 
         public override void Draw(Graphics g, XmlDrawProperties properties)
         {
-            throw new InvalidOperationException("todo:");
+            foreach (TunnelEditor.Layer layer in _tunnelModel.Layers)
+            {
+                foreach (XmlGeometry geometry in GenerateCrossSections(layer.Name, (XmlAlignment)m_Parent))
+                {
+                    geometry.Draw(g, properties);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A set of profiles has no single geometry; GenerateCrossSections gives their lines.
+        /// </summary>
+        public override IGeometry GetGeometry()
+        {
+            throw new NotSupportedException();
         }
 
         /// <summary>

@@ -180,6 +180,37 @@ namespace ZENLARIX.LandXml
         }
 
         /// <summary>
+        /// Northing first, as GetPoint reads it, and the height when the point has one.
+        /// </summary>
+        internal static string PointToString(Point3D point)
+        {
+            string text = XmlElement.ToString(point.Y) + " " + XmlElement.ToString(point.X);
+            return point.Z != 0 ? text + " " + XmlElement.ToString(point.Z) : text;
+        }
+
+        internal static void WritePoint(XmlTextWriter writer, string tag, Point3D point)
+        {
+            if (point != null)
+                writer.WriteElementString(tag, PointToString(point));
+        }
+
+        /// <summary>
+        /// A PntList2D, or a PntList3D when a point has a height, as GetPointCollection reads them.
+        /// </summary>
+        internal static void WritePointList(XmlTextWriter writer, Point3DCollection points)
+        {
+            bool list3D = points.Exists(delegate(Point3D p) { return p.Z != 0; });
+            List<string> values = new List<string>();
+            foreach (Point3D p in points)
+            {
+                values.Add(XmlElement.ToString(p.Y));
+                values.Add(XmlElement.ToString(p.X));
+                if (list3D) values.Add(XmlElement.ToString(p.Z));
+            }
+            writer.WriteElementString(list3D ? "PntList3D" : "PntList2D", string.Join(" ", values.ToArray()));
+        }
+
+        /// <summary>
         /// Write a tag name and attributes.  No children.
         /// </summary>
         public static void WriteTag(XmlTextWriter writer, XmlReader node)
