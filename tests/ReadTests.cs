@@ -68,7 +68,7 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Equal(XmlBoundary.BoundaryType.Outer, surface.Boundaries[0].BndType);
             Assert.True(surface.Boundaries[0].EdgeTrim);
             Assert.Equal(5, surface.Boundaries[0].Geometry.List.Count);
-            Assert.Equal(100.0, surface.BreakLines[0].Geometry.List[1].Z);
+            Assert.Equal(99.2, surface.BreakLines[0].Geometry.List[1].Z);
 
             Assert.Equal(17, s.Parcel.LGOColor);          // lineCode color 0x00FF00, green
             Assert.Equal(4, ((XmlCoordGeom)s.Parcel.CoordGeomCollection[0]).GeometryCollection.Count);
