@@ -81,6 +81,7 @@ namespace ZENLARIX.LandXml
 
         public XmlAlignment( XmlAlignment other ) : base(other)
 		{
+			m_Length = other.Length;
 			if( other.CoordGeomCollection != null )
 				m_CoordGeomCollection = (XmlGeometryCollection)other.CoordGeomCollection.Clone();
 			if (other.ProfileCollection != null)
@@ -449,10 +450,15 @@ namespace ZENLARIX.LandXml
             XmlSegment segment = null;
             offsetClosest = double.MaxValue;
 
-            // Only the last CoordGeom's result is returned, along with its offset.
             foreach (XmlCoordGeom xmlGeom in m_CoordGeomCollection)
             {
-                segment = xmlGeom.FindNearest(out offsetClosest, x, y);
+                double offset;
+                XmlSegment nearest = xmlGeom.FindNearest(out offset, x, y);
+                if (offset < offsetClosest)
+                {
+                    offsetClosest = offset;
+                    segment = nearest;
+                }
             }
             return segment;
         }

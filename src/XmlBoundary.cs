@@ -99,10 +99,10 @@ namespace ZENLARIX.LandXml
         {
             if (other.Geometry != null)
             {
-                // Only the geometry is copied here. Boundary type and edge trim are not copied in
-                // this constructor, so a clone keeps the defaults unless the base copies them.
                 this.m_Geometry = (ZENLARIX.Geometry.MultipointLine)other.Geometry.Clone();
             }
+            _BoundaryType = other.BndType;
+            _EdgeTrim = other.EdgeTrim;
         }
         #endregion
 

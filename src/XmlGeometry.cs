@@ -105,10 +105,6 @@ namespace ZENLARIX.LandXml
             m_LGOColor = -1;
         }
 
-        /// <summary>
-        /// LGOColor is not copied, so a clone starts with the default 0 rather than the source
-        /// colour or -1.
-        /// </summary>
         protected XmlGeometry(XmlGeometry other)
             : base((XmlElement)other)
         {
@@ -120,6 +116,7 @@ namespace ZENLARIX.LandXml
 
             m_IsVisible = other.IsVisible;
             m_IsEnable = other.IsEnable;
+            m_LGOColor = other.LGOColor;
             m_BoundRect = other.BoundRect;
         }
 

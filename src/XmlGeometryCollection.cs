@@ -24,11 +24,8 @@ namespace ZENLARIX.LandXml
             m_BoundRect.Bottom = double.MaxValue;
         }
 
-        /// <summary>
-        /// The bounding rectangle is not seeded as inverted here; it is only built up through Add
-        /// of each clone.
-        /// </summary>
         public XmlGeometryCollection(XmlGeometryCollection rOther)
+            : this()
         {
             foreach (XmlGeometry oXGeom in rOther)
             {

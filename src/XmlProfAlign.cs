@@ -60,6 +60,7 @@ namespace ZENLARIX.LandXml
         public XmlProfAlign(XmlProfAlign other)
             : base(other)
         {
+            _PviCollection = new List<XmlPVI>();
             if (other.PviCollection != null)
             {
                 foreach (XmlPVI pvi in other.PviCollection)

@@ -103,6 +103,7 @@ namespace ZENLARIX.LandXml {
 			: base(other)
 		{
 			if (other.Geometry != null) this.m_Geometry = (Clothoid)other.Geometry.Clone();
+			m_SpiType = other.SpiType;
 		}
 
 		#endregion

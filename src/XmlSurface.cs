@@ -75,6 +75,8 @@ namespace ZENLARIX.LandXml {
 			: base(other)
 		{
 			if (other.Definition != null) this.m_Definition = (XmlDefinition)other.Definition.Clone();
+			foreach (XmlBoundary boundary in other.Boundaries) this.Boundaries.Add((XmlBoundary)boundary.Clone());
+			foreach (XmlIrregularLine line in other.BreakLines) this.BreakLines.Add((XmlIrregularLine)line.Clone());
 		}
 
 		#endregion

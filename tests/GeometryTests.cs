@@ -100,6 +100,20 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Equal(960, s.Parcel.BoundRect.Bottom);
         }
 
+        [Fact]
+        public void J5_FindNearestOverSeveralCoordGeoms()
+        {
+            XmlAlignment alignment = Sample.ReadElement(@"<Alignment name='Two'>
+  <CoordGeom><Line name='first'><Start>0 0</Start><End>0 100</End></Line></CoordGeom>
+  <CoordGeom><Line name='second'><Start>0 100</Start><End>0 200</End></Line></CoordGeom>
+</Alignment>", "Alignment", r => new XmlAlignment(r));
+            double offset;
+            Assert.Equal("first", alignment.FindNearest(out offset, 50, 1).Name);
+            Assert.Equal(1, offset, 9);
+            Assert.Equal("second", alignment.FindNearest(out offset, 150, -2).Name);
+            Assert.Equal(2, offset, 9);
+        }
+
         static XmlCgPoint NearestPoint(Sample s, double x, double y)
         {
             XmlGeometryCollection points = new XmlGeometryCollection();

@@ -11,10 +11,10 @@ namespace ZENLARIX.LandXml.Tests
     public class WriteTests
     {
         static string F(double v) { return v.ToString("0.00000", CultureInfo.InvariantCulture); }
-        static string P(Point3D p) { return F(p.X) + " " + F(p.Y) + " " + F(p.Z); }
+        internal static string P(Point3D p) { return F(p.X) + " " + F(p.Y) + " " + F(p.Z); }
 
         /// <summary>What an alignment holds, one line a value.</summary>
-        static List<string> Describe(XmlAlignment a)
+        internal static List<string> Describe(XmlAlignment a)
         {
             List<string> d = new List<string> { a.Name + " " + F(a.StaStart) + " " + F(a.Length) + " " + a.IsEnable };
             foreach (XmlCoordGeom geom in a.CoordGeomCollection)
