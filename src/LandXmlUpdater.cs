@@ -44,6 +44,8 @@ namespace ZENLARIX.LandXml
                 return SaveWithoutModification();
 
 			_modifiedCollection = modifiedCollection;
+			// Additions to one element are written in the order they were recorded.
+			List<ModifiedElement> recorded = new List<ModifiedElement>(modifiedCollection);
 			// Sorting puts the changes in document order so they can be applied in one forward
 			// pass over the reader.
 			_modifiedCollection.Sort();
@@ -72,7 +74,8 @@ namespace ZENLARIX.LandXml
 			{
 				_reader.WhitespaceHandling = WhitespaceHandling.None;
 				bool alreadyRead = false;
-                bool changed = false;
+				// Additions waiting for the end tag of their target, by the target's depth.
+				Dictionary<int, List<ModifiedElement>> pending = new Dictionary<int, List<ModifiedElement>>();
 				while (alreadyRead || _reader.Read())
 				{
 				    alreadyRead = false;
@@ -113,9 +116,25 @@ namespace ZENLARIX.LandXml
 									break;
 								case ModifiedElement.Modification.Add:
 									// Additions are written as the last children of the target
-									// element, when its end tag is reached.
-									changed = true;
-									XmlUtils.WriteTag(_writer, _reader);
+									// element, when its own end tag is reached; a self-closing
+									// target is opened and closed for them.
+									List<ModifiedElement> added = recorded.FindAll(delegate(ModifiedElement m)
+									{
+										return m.LineNumber == ln && m.LinePosition == lp && m.ModificationType == ModifiedElement.Modification.Add;
+									});
+									if (_reader.IsEmptyElement)
+									{
+										_writer.WriteStartElement(_reader.LocalName);
+										_writer.WriteAttributes(_reader, false);
+										foreach (ModifiedElement m in added)
+											m.XmlElement.Write(_writer, method);
+										_writer.WriteEndElement();
+									}
+									else
+									{
+										XmlUtils.WriteTag(_writer, _reader);
+										pending[_reader.Depth] = added;
+									}
 									break;
 								case ModifiedElement.Modification.Delete:
 									if (!_reader.IsEmptyElement)
@@ -125,10 +144,6 @@ namespace ZENLARIX.LandXml
 									}
 									break;
 							}
-                            // Skips advancing to the next change, because the pending additions
-                            // are still needed at the end tag.
-                            if (changed)
-                                continue;
 							while (it.MoveNext())
 							{
 								elm = it.Current;
@@ -146,23 +161,13 @@ namespace ZENLARIX.LandXml
 							lp = elm.LinePosition;
 							break;
 						case XmlNodeType.EndElement:
-							if (changed)
+							List<ModifiedElement> additions;
+							if (pending.TryGetValue(_reader.Depth, out additions))
 							{
-								// The first addition is written here; the loop then writes any
-								// further additions at the same position, stopping at the first
-								// entry that differs in place or kind.
-								elm.XmlElement.Write(_writer, method);
-                                changed = false;
-								while (it.MoveNext())
-								{
-									elm = it.Current;
-                                    if (elm.LineNumber != ln || elm.LinePosition != lp || elm.ModificationType != ModifiedElement.Modification.Add)
-                                        break;
-                                    elm.XmlElement.Write(_writer, method);
-                                }
-                                ln = elm.LineNumber;
-                                lp = elm.LinePosition;
-                            }
+								foreach (ModifiedElement m in additions)
+									m.XmlElement.Write(_writer, method);
+								pending.Remove(_reader.Depth);
+							}
                             // Written explicitly because start tags are copied without closing
                             // them.
                             _writer.WriteEndElement();

@@ -88,6 +88,8 @@ namespace ZENLARIX.LandXml {
 				return SaveWithoutModification(reader, writer);
 			}
 
+			// Additions to one element are written in the order they were recorded.
+			List<ModificationBag> recorded = new List<ModificationBag>(_Items);
 			// Sort with placed in the document
 			_Items.Sort();
 
@@ -115,7 +117,8 @@ namespace ZENLARIX.LandXml {
 			try {
 				reader.WhitespaceHandling = WhitespaceHandling.None;
 				bool skipRead = false;
-				Dictionary<string, Queue<XmlElement>> elementBefore = new Dictionary<string, Queue<XmlElement>>();
+				// Additions waiting for the end tag of their target, by the target's depth.
+				Dictionary<int, Queue<XmlElement>> elementBefore = new Dictionary<int, Queue<XmlElement>>();
 
 				// Read all xml and insert
 				while (skipRead || reader.Read()) {
@@ -154,30 +157,30 @@ namespace ZENLARIX.LandXml {
 										break;
 
 									case ModificationBag.Modification.Add:
-										Queue<XmlElement> queue;
-										// Added children are queued under the parent's name and
-										// written just before that parent's end tag, so they
-										// become its last children.
-										if (!elementBefore.TryGetValue(reader.Name, out queue)) {
-											queue = new Queue<XmlElement>();
-											elementBefore.Add(reader.Name, queue);
+										// Added children, all those recorded for this parent, are
+										// queued by the parent's depth and written just before
+										// that parent's own end tag, so they become its last
+										// children.
+										Queue<XmlElement> queue = new Queue<XmlElement>();
+										foreach (ModificationBag item in recorded) {
+											if (item.LineNumber == actLine && item.LinePosition == actPosition && item.ModificationType == ModificationBag.Modification.Add) {
+												queue.Enqueue(item.XmlElement);
+											}
 										}
-										queue.Enqueue(modification.XmlElement);
-
 										if (!reader.IsEmptyElement) {
 											XmlUtils.WriteTag(writer, reader);
+											elementBefore[reader.Depth] = queue;
 										} else {
 											// A self-closing parent is opened as a full element
-											// here; it has no end-element node in the source, so
-											// its queued children wait for the next end tag with
-											// the same name.
+											// here and closed after its new children.
 											writer.WriteStartElement(reader.LocalName);
 											if (reader.HasAttributes) {
 												writer.WriteAttributes(reader, false);
 											}
-											if (reader.HasValue) {
-												writer.WriteString(reader.Value);
+											foreach (XmlElement elm in queue) {
+												elm.Write(writer, method);
 											}
+											writer.WriteEndElement();
 										}
 										break;
 
@@ -211,11 +214,11 @@ namespace ZENLARIX.LandXml {
 						case XmlNodeType.EndElement:
 							if (elementBefore.Count > 0) {
 								Queue<XmlElement> queue;
-								if (elementBefore.TryGetValue(reader.Name, out queue)) {
+								if (elementBefore.TryGetValue(reader.Depth, out queue)) {
 									foreach (XmlElement elm in queue) {
 										elm.Write(writer, method);
 									}
-									elementBefore.Remove(reader.Name);
+									elementBefore.Remove(reader.Depth);
 								}
 							}
 							writer.WriteEndElement();

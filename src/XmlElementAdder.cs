@@ -52,7 +52,8 @@ namespace ZENLARIX.LandXml
                 writer.Formatting = Formatting.Indented;
                 writer.Indentation = 1;
 
-                bool needWrite = false;
+                // Depth of the destination element while its new elements wait for its end tag.
+                int targetDepth = -1;
                 while (reader.Read())
                 {
                     switch (reader.NodeType)
@@ -62,24 +63,26 @@ namespace ZENLARIX.LandXml
                             // element must come from this same unchanged file.
                             if (reader.LineNumber == _element.LineNumber && reader.LinePosition == _element.LinePosition)
                             {
-                                needWrite = true;
+                                if (reader.IsEmptyElement)
+                                {
+                                    // A self-closing destination is opened and closed for them.
+                                    writer.WriteStartElement(reader.LocalName);
+                                    writer.WriteAttributes(reader, false);
+                                    WriteNewTags(writer);
+                                    writer.WriteEndElement();
+                                    break;
+                                }
+                                targetDepth = reader.Depth;
                             }
                             XmlUtils.WriteTag(writer, reader);
                             break;
 
                         case XmlNodeType.EndElement:
-                            // Insertion waits for the first end tag with the element's name after
-                            // it starts; a nested element of the same name ends it early.
-                            if (reader.Name == _element.Tag)
+                            // Insertion waits for the destination's own end tag.
+                            if (reader.Depth == targetDepth)
                             {
-                                if (needWrite)
-                                {
-                                    foreach (XmlElement ele in _newTagCollection)
-                                    {
-                                        ele.Write(writer, XmlElement.WriteMethod.SaveXml);
-                                    }
-                                    needWrite = false;
-                                }
+                                WriteNewTags(writer);
+                                targetDepth = -1;
                             }
                             writer.WriteEndElement();
                             break;
@@ -117,6 +120,14 @@ namespace ZENLARIX.LandXml
                     reader.Close();
             }
             return tempFileName;
+        }
+
+        private void WriteNewTags(XmlTextWriter writer)
+        {
+            foreach (XmlElement ele in _newTagCollection)
+            {
+                ele.Write(writer, XmlElement.WriteMethod.SaveXml);
+            }
         }
     }
 }
