@@ -334,8 +334,8 @@ namespace ZENLARIX.LandXml
             }
 
             /// <summary>
-            /// A true value writes "True" to the "Enabled" property, so a true argument enables the
-            /// layer.
+            /// A true value writes "False" to the "Enabled" property, so a true argument disables
+            /// the layer.
             /// </summary>
             public void SetDisabled(XmlFeature layerFeature, bool value)
             {
@@ -345,10 +345,10 @@ namespace ZENLARIX.LandXml
                     XmlProperty disabledProperty = XmlUtils.SearchProperty(layerFeature.XmlPropertyCollection, EnabledValue);
                     if (null != disabledProperty)
                     {
-                        disabledProperty.Value = (value) ? EnabledTrueValue : EnabledFalseValue;
+                        disabledProperty.Value = (value) ? EnabledFalseValue : EnabledTrueValue;
                         return;
                     }
-                    disabledProperty = new XmlProperty(EnabledValue, (value) ? EnabledTrueValue : EnabledFalseValue);
+                    disabledProperty = new XmlProperty(EnabledValue, (value) ? EnabledFalseValue : EnabledTrueValue);
                     layerFeature.AddProperty(disabledProperty);
                 }
             }

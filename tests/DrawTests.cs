@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using ZENLARIX.LandXml;
 using Xunit;
 
@@ -61,6 +62,40 @@ namespace ZENLARIX.LandXml.Tests
                 Assert.True(Has(bitmap, prop, 540, 910, red));                           // breakline
                 Assert.True(Has(bitmap, prop, 760, 990, Color.FromArgb(0, 255, 0)));     // parcel
                 Assert.True(Has(bitmap, prop, 600, 1080, Color.FromArgb(255, 0, 255)));  // plan feature
+            }
+        }
+
+        [Fact]
+        public void J3_DrawsTheProfileAndItsSelectedSegment()
+        {
+            XmlProfAlign profAlign = (XmlProfAlign)((XmlProfile)Sample.Read().Main.ProfileCollection[0]).ProfAlignCollection[0];
+            using (Bitmap bitmap = new Bitmap(620, 420))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            using (XmlDrawProperties prop = new XmlDrawProperties())
+            {
+                // Chainage across at two pixels a metre, height up at fifty.
+                prop.TransformX = x => (float)(x * 2);
+                prop.TransformY = y => (float)((106 - y) * 50);
+                Color green = prop.Pen.Color, yellow = Color.FromArgb(255, 255, 0);
+                g.Clear(Color.White);
+                profAlign.Draw(g, prop);
+                foreach (XmlPVI pvi in profAlign.PviCollection)
+                    Assert.True(Has(bitmap, prop, pvi.Station + 1.5, pvi.Height, green));   // the PVI's cross
+                foreach (double ch in new[] { 30.0, 80, 125, 220, 260 })
+                    Assert.True(Has(bitmap, prop, ch, profAlign.GetHeightAtChainage(ch), green));
+                Assert.False(Has(bitmap, prop, 80, 104 - 0.2, green));                   // not the tangents at the ParaCurve
+
+                ZENLARIX.Geometry.ISegment parabola = ((ZENLARIX.Geometry.Polyline)profAlign.GetGeometry()).Cast<ZENLARIX.Geometry.ISegment>().ElementAt(1);
+                profAlign.Selected = parabola;
+                profAlign.Draw(g, prop);
+                Assert.True(Has(bitmap, prop, 80, profAlign.GetHeightAtChainage(80), yellow));
+                Assert.False(Has(bitmap, prop, 30, profAlign.GetHeightAtChainage(30), yellow));
+                Assert.Equal(green, prop.Pen.Color);
+
+                g.Clear(Color.White);
+                profAlign.Cast<XmlProfAlign.Segment>().First().Draw(g, prop);
+                Assert.True(Has(bitmap, prop, 30, 101.5, green));
+                Assert.False(Has(bitmap, prop, 125, profAlign.GetHeightAtChainage(125), green));
             }
         }
 
