@@ -102,11 +102,6 @@ namespace ZENLARIX.TunnelEditor
             get { return _layers; }
         }
 
-        public IList<TheoreticalProfile> TheoreticalProfiles
-        {
-            get { return _theoreticalProfiles; }
-        }
-
         public bool IsEmpty
         {
             get { return _layers.Count == 0; }

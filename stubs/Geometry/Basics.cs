@@ -130,11 +130,6 @@ namespace ZENLARIX.Geometry
         {
             return new Point3D(X, Y, Z);
         }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2}", X, Y, Z);
-        }
     }
 
     public class Point3DCollection : List<Point3D>
@@ -143,7 +138,7 @@ namespace ZENLARIX.Geometry
 
     public static class MyMath
     {
-        public const double Tolerance = 1.0E-9;
+        private const double Tolerance = 1.0E-9;
 
         public static bool Equal(double a, double b)
         {

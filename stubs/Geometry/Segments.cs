@@ -186,10 +186,6 @@ namespace ZENLARIX.Geometry
             _sweep = sweep;
         }
 
-        public double StartAngle { get { return _startAngle; } }
-        public double EndAngle { get { return _startAngle + _sweep; } }
-        public double Sweep { get { return _sweep; } }
-
         protected override double SegmentLength
         {
             get { return Radius * Math.Abs(_sweep); }
@@ -227,8 +223,6 @@ namespace ZENLARIX.Geometry
     /// <summary>A spiral whose curvature varies linearly from 1/RadiusStart to 1/RadiusEnd over Length.</summary>
     public class Clothoid : SegmentBase
     {
-        private double _parameter = double.NaN;
-
         public Clothoid()
         {
             PointStart = new Point3D();
@@ -251,17 +245,8 @@ namespace ZENLARIX.Geometry
             get { return Length; }
         }
 
-        /// <summary>The constant A, with A² = R·L from a tangent; derived from the radii when not set.</summary>
-        public double Parameter
-        {
-            get
-            {
-                if (!double.IsNaN(_parameter)) return _parameter;
-                double dk = Math.Abs(Curvature(RadiusEnd) - Curvature(RadiusStart));
-                return dk > 0 ? Math.Sqrt(Length / dk) : double.PositiveInfinity;
-            }
-            set { _parameter = value; }
-        }
+        /// <summary>The spiral's constant A, with A² = R·L from a tangent.</summary>
+        public double Parameter { get; set; }
 
         public override Geometry.GeometryType GeometryType
         {
@@ -400,28 +385,30 @@ namespace ZENLARIX.Geometry
             get { return RectangleD.Around(_list); }
         }
 
-        public override Point3D ComputePointAlong(double d)
+        /// <summary>The piece holding distance d, and d from that piece's start; past the end, the last piece.</summary>
+        private Line Locate(ref double d)
         {
             Line last = null;
             foreach (Line piece in Pieces())
             {
                 last = piece;
-                if (d <= piece.Length) return piece.ComputePointAlong(d);
+                if (d <= piece.Length) return piece;
                 d -= piece.Length;
             }
-            return last != null ? last.ComputePointAlong(last.Length + d) : (Point3D)PointStart.Clone();
+            if (last != null) d += last.Length;
+            return last;
+        }
+
+        public override Point3D ComputePointAlong(double d)
+        {
+            Line piece = Locate(ref d);
+            return piece != null ? piece.ComputePointAlong(d) : null;
         }
 
         public override double CalcDirectionAtDist(double d)
         {
-            Line last = null;
-            foreach (Line piece in Pieces())
-            {
-                last = piece;
-                if (d <= piece.Length) return piece.CalcDirectionAtDist(d);
-                d -= piece.Length;
-            }
-            return last != null ? last.CalcDirectionAtDist(0) : double.NaN;
+            Line piece = Locate(ref d);
+            return piece != null ? piece.CalcDirectionAtDist(d) : double.NaN;
         }
 
         public override void ProjectPoint(out Point3D closest, out double along, out double offset, Point3D point)
