@@ -271,6 +271,7 @@ namespace ZENLARIX.LandXml {
 		}
 
 		private void Log(ModificationBag elm) {
+			ZENLARIX.Diagnostic.Log.Message(string.Format("{0} {1} at line {2}, position {3}", elm.ModificationType, elm.XmlElement.Tag, elm.LineNumber, elm.LinePosition));
 		}
 	}
 }
