@@ -198,7 +198,6 @@ namespace ZENLARIX.LandXml
         public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
         {
             base.WriteHeader(writer, method);
-            if (m_Name != null) writer.WriteAttributeString(NameAttr, m_Name);
             writer.WriteAttributeString(BndTypeAttr, _BoundaryType.ToString().ToLowerInvariant());
             writer.WriteAttributeString(EdgeTrimAttr, _EdgeTrim ? "true" : "false");
         }

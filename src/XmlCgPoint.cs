@@ -87,7 +87,6 @@ namespace ZENLARIX.LandXml
         public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
         {
             base.WriteHeader(writer, method);
-            if (m_Name != null) writer.WriteAttributeString(NameAttr, m_Name);
             if (m_Code != null) writer.WriteAttributeString(CodeAttr, m_Code);
             if (m_Desc != null) writer.WriteAttributeString(DescAttr, m_Desc);
         }

@@ -126,7 +126,6 @@ namespace ZENLARIX.LandXml
         public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
         {
             base.WriteHeader(writer, method);
-            if (m_Name != null) writer.WriteAttributeString(NameAttr, m_Name);
             writer.WriteAttributeString("surfType", "TIN");
         }
 

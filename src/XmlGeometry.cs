@@ -193,6 +193,15 @@ namespace ZENLARIX.LandXml
             }
         }
 
+        /// <summary>
+        /// Opens the element and writes its name, when it has one.
+        /// </summary>
+        public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
+        {
+            base.WriteHeader(writer, method);
+            if (m_Name != null) writer.WriteAttributeString(NameAttr, m_Name);
+        }
+
         public abstract void Draw(Graphics g, XmlDrawProperties properties);
         public abstract IGeometry GetGeometry();
 

@@ -117,8 +117,6 @@ namespace ZENLARIX.LandXml
         public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
         {
             base.WriteHeader(writer, method);
-            if (m_Name != null)
-                writer.WriteAttributeString(NameAttr, m_Name);
         }
 
         protected override void WriteContent(XmlTextWriter writer, WriteMethod method)

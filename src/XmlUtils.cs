@@ -207,7 +207,7 @@ namespace ZENLARIX.LandXml
                 values.Add(XmlElement.ToString(p.X));
                 if (list3D) values.Add(XmlElement.ToString(p.Z));
             }
-            writer.WriteElementString(list3D ? "PntList3D" : "PntList2D", string.Join(" ", values.ToArray()));
+            writer.WriteElementString(list3D ? XmlIrregularLine.PntList3DTag : XmlIrregularLine.PntList2DTag, string.Join(" ", values.ToArray()));
         }
 
         /// <summary>

@@ -61,6 +61,15 @@ namespace ZENLARIX.LandXml.Tests
             return new XmlCgPoint { Name = name, Geometry = new ZENLARIX.Geometry.Point3D(8, 7) };
         }
 
+        /// <summary>The file read, with point A moved and the alignment renamed.</summary>
+        static Model Edited(string input)
+        {
+            Model m = Model.Read(input);
+            m.Points[0].Geometry.X = 9;
+            m.Alignment.Name = "Y";
+            return m;
+        }
+
         static void CheckEdited(Model after)
         {
             Assert.Equal(new[] { "A", "C", "D" }, after.Points.Select(p => p.Name));
@@ -73,9 +82,7 @@ namespace ZENLARIX.LandXml.Tests
         public void J11_UpdaterAppliesEveryEdit()
         {
             string input = Input(), output = Path.GetTempFileName();
-            Model m = Model.Read(input);
-            m.Points[0].Geometry.X = 9;
-            m.Alignment.Name = "Y";
+            Model m = Edited(input);
             ModifiedCollection edits = new ModifiedCollection();
             edits.Add(new ModifiedElement(NewPoint("D"), ModifiedElement.Modification.Add) { LineNumber = m.CgPoints.LineNumber, LinePosition = m.CgPoints.LinePosition });
             edits.Add(new ModifiedElement(m.Points[0], ModifiedElement.Modification.Replace));
@@ -101,9 +108,7 @@ namespace ZENLARIX.LandXml.Tests
         public void J12_BagAppliesEveryEdit()
         {
             string input = Input(), output = Path.GetTempFileName();
-            Model m = Model.Read(input);
-            m.Points[0].Geometry.X = 9;
-            m.Alignment.Name = "Y";
+            Model m = Edited(input);
             ModificationsBag bag = new ModificationsBag();
             bag.AddElement(m.CgPoints, NewPoint("D"));
             bag.AddElement(m.Layers, new XmlFeature("RR Stringline Layer"));

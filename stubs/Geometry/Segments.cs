@@ -23,10 +23,7 @@ namespace ZENLARIX.Geometry
         public abstract double CalcDirectionAtDist(double d);
         public abstract object Clone();
 
-        protected virtual int Samples
-        {
-            get { return 64; }
-        }
+        private const int Samples = 64;
 
         public virtual RectangleD BoundRect
         {
