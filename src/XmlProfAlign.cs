@@ -213,11 +213,11 @@ namespace ZENLARIX.LandXml
                                                        lastPVI.Slope, lastPVI.SlopeOut);
                                 break;
                             case Segment.Kind.Circular:
-                                // Total deflection between the grade angles stored as slopes, then
-                                // a quarter tangent as the arc bulge with the radius sign giving
-                                // the bend direction. E.g. slopes 0.02 and -0.03 give delta 0.05
-                                // and bulge tan(0.0125), about 0.0125.
-                                double delta = Math.Abs(lastPVI.SlopeOut) + Math.Abs(lastPVI.Slope);
+                                // Deflection: the change of grade angle between the two tangents,
+                                // the slopes taken as angles, then a quarter tangent as the arc
+                                // bulge with the radius sign giving the bend direction. E.g. slopes
+                                // 0.02 and 0.06 give delta about 0.04 and bulge about 0.01.
+                                double delta = Math.Abs(Math.Atan(lastPVI.SlopeOut) - Math.Atan(lastPVI.Slope));
                                 segment = new CircularArc(new Point3D(lastPVI.Chainage, lastPVI.Height),
                                                           new Point3D(current.Chainage, current.Height),
                                                           Math.Sign(lastPVI.Radius) * Math.Tan(delta / 4));

@@ -44,6 +44,19 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Equal(300, geometry.PointEnd.X, 9);
             Assert.Equal(102, geometry.PointEnd.Y, 9);
             Assert.True(arc.Center.Y > arc.PointStart.Y);   // a sag curve bends up
+
+            // Arcs between two rising and two falling grades keep the file's radius and its heights.
+            profAlign = Sample.ReadElement(@"<ProfAlign name='B'><PVI>0 50</PVI><CircCurve length='79.86' radius='2000'>100 52</CircCurve>
+  <ParaCurve length='60'>200 58</ParaCurve><PVI>300 57</PVI><CircCurve length='149.78' radius='3000'>400 56</CircCurve><PVI>500 50</PVI></ProfAlign>",
+                "ProfAlign", reader => new XmlProfAlign(reader));
+            CircularArc[] arcs = ((Polyline)profAlign.GetGeometry()).Cast<ISegment>().OfType<CircularArc>().ToArray();
+            Assert.Equal(new[] { 2000.0, 3000 }, arcs.Select(a => Math.Round(a.Radius, 6)));
+            foreach (CircularArc a in arcs)
+                foreach (double along in new[] { 0.25, 0.5, 0.75 }.Select(f => f * a.Length))
+                {
+                    Point3D p = a.ComputePointAlong(along);
+                    Assert.Equal(profAlign.GetHeightAtChainage(p.X), p.Y, 6);
+                }
         }
 
         [Fact]
