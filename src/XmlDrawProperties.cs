@@ -392,23 +392,24 @@ namespace ZENLARIX.LandXml
 				// index 8; 96 gives 96/32 = 3.
 				return (red20==255 ? 1 : 0) + (red20 / 32);
 			}
-			else if(blue20 == 255 && red20 == 0)   // Red Tones
+			else if(red20 == 255 && blue20 == 0 && green20 != 255)   // Red Tones
 			{
-				return 9 + (green20==255 ? 1 : 0)  + (green20 / 32);
+				return 9 + (green20 / 32);
 			}
-			else if(green20== 255)
+			else if(green20== 255 && blue20 != 255)
 			{
-				if(red20 == 0)
-					return 18 + blue20 / 32;
 				if( blue20 == 0)
-					return 25 + (red20 == 255 ? 1 : 0) + (red20 / 32);
+					return 17 + (red20 == 255 ? 1 : 0) + (red20 / 32);
+				if(red20 == 0)
+					return 25 + blue20 / 32;
 			}
-			else if(red20 == 255)
+			else if(blue20 == 255)
 			{
-				if(blue20 == 0)
-					return 34 + green20 / 32;
+				// Pure blue is not in the palette; it takes the nearest entry, 33.
+				if(red20 == 0)
+					return 32 + (green20 == 255 ? 1 : 0) + (Math.Max(green20, 32) / 32);
 				if(green20 == 0)
-					return 41 + (blue20 == 255 ? 1 : 0) + (blue20/32);
+					return 40 + (red20 == 255 ? 1 : 0) + (red20/32);
 			}
 			return 0;
 		}

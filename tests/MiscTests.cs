@@ -84,6 +84,16 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Equal(8, XmlDrawProperties.ToLGOPen(0xFFFFFF));
             Assert.Equal(3, XmlDrawProperties.ToLGOPen(0x5A6266));      // a grey near 96
             Assert.Equal(8, XmlDrawProperties.ToLGOPen(0xF5F5F5));
+            // Every palette colour, packed with red in the low byte, maps back to its own index.
+            for (int i = 0; i < 49; i++)
+            {
+                Color c = XmlDrawProperties.LGOPens[i].Color;
+                Assert.Equal(i, XmlDrawProperties.ToLGOPen((ulong)(c.R | c.G << 8 | c.B << 16)));
+            }
+            // Colours near a family: red, yellow, green, cyan, (128, 0, 255), magenta, and blue, nearest to (0, 31, 255).
+            Assert.Equal(new[] { 9, 25, 17, 40, 44, 48, 33 }, new ulong[] { 0x0A00F8, 0x00F8FF, 0x08FF00, 0xFFFF06, 0xFF0082, 0xF504FF, 0xFF0000 }.Select(XmlDrawProperties.ToLGOPen));
+            using (XmlDrawProperties prop = new XmlDrawProperties())
+                Assert.Same(XmlDrawProperties.LGOPens[48], prop.LGOPen(0xFF00FF));
 
             XmlPlanFeature plan = Sample.ReadElement(@"<PlanFeature name='f'><CoordGeom><Line><Start>0 0</Start><End>1 1</End></Line></CoordGeom>
   <Feature code='lineCode'><Property label='color' value='0xFF'/></Feature>
