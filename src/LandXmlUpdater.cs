@@ -94,7 +94,10 @@ namespace ZENLARIX.LandXml
 							{
 								case ModifiedElement.Modification.ReplaceHeader:
                                     elm.XmlElement.WriteHeader(_writer, method);
-									// don't write 'end element' when finished
+									// don't write 'end element' when finished, unless the original
+									// is self-closing and has no end tag of its own
+									if (_reader.IsEmptyElement)
+										_writer.WriteEndElement();
 									// read but don't write the original header
 									// next read will read element sibling or children
                                     _writer.Flush();
@@ -186,7 +189,10 @@ namespace ZENLARIX.LandXml
 						case XmlNodeType.ProcessingInstruction:
 						case XmlNodeType.Whitespace:
 						default:
+							// WriteNode leaves the reader on the next node, which is then
+							// processed without another Read, unless the file has ended.
 							_writer.WriteNode(_reader, false);
+							alreadyRead = !_reader.EOF;
 							break;
 					}
 				}

@@ -136,6 +136,11 @@ namespace ZENLARIX.LandXml {
 								switch (modification.ModificationType) {
 									case ModificationBag.Modification.ReplaceHeader:
 										modification.XmlElement.WriteHeader(writer, method);
+										// A self-closing original has no end tag to close the new
+										// header, so it is closed here.
+										if (reader.IsEmptyElement) {
+											writer.WriteEndElement();
+										}
 										writer.Flush();
 										// ReadStartElement already moves to the next node, so
 										// skipRead stops the loop from reading again and losing
@@ -230,7 +235,10 @@ namespace ZENLARIX.LandXml {
 							writer.WriteStartDocument();
 							break;
 						default:
+							// WriteNode leaves the reader on the next node, which is then
+							// processed without another Read, unless the file has ended.
 							writer.WriteNode(reader, false);
+							skipRead = !reader.EOF;
 							break;
 					}
 				}

@@ -26,6 +26,24 @@ namespace ZENLARIX.LandXml.Tests
  </Alignments>
 </LandXML>";
 
+        /// <summary>A file with a comment, a CDATA section, a self-closing alignment and a comment after its root.</summary>
+        const string Commented = @"<LandXML>
+ <CgPoints>
+  <CgPoint name=""A"">1 2</CgPoint>
+  <!-- surveyed 2026 -->
+  <CgPoint name=""B"">3 4</CgPoint>
+ </CgPoints>
+ <Alignments>
+  <Alignment name=""X"" staStart=""0"" length=""10"">
+   <Feature code=""note""><![CDATA[a < b]]></Feature>
+   <Feature code=""after""/>
+  </Alignment>
+  <Alignment name=""Stub"" staStart=""0"" length=""0""/>
+ </Alignments>
+ <Parcels/>
+</LandXML>
+<!-- end -->";
+
         /// <summary>The file as a caller reads it: its points, its alignment and the element positions.</summary>
         class Model
         {
@@ -49,11 +67,30 @@ namespace ZENLARIX.LandXml.Tests
             }
         }
 
-        static string Input()
+        static string Input(string text = File)
         {
             string path = Path.GetTempFileName();
-            System.IO.File.WriteAllText(path, File);
+            System.IO.File.WriteAllText(path, text);
             return path;
+        }
+
+        /// <summary>The commented file read, with point B (after the comment) moved and the self-closing alignment renamed.</summary>
+        static Model EditedCommented(string input)
+        {
+            Model m = Model.Read(input);
+            m.Points[1].Geometry.X = 9;
+            m.Alignment.Name = "Stub-R";
+            return m;
+        }
+
+        /// <summary>The output holds those two edits, and every other node, comments and CDATA included, unchanged.</summary>
+        static void CheckCommented(Model m, string output)
+        {
+            string expected = Commented.Replace(@"<CgPoint name=""B"">3 4</CgPoint>", Sample.Written(w => m.Points[1].Write(w, XmlElement.WriteMethod.SaveXml)))
+                .Replace(@"""Stub""", @"""Stub-R""");
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(expected);
+            Assert.Equal(doc.OuterXml, XmlDocumentText(output));
         }
 
         static XmlCgPoint NewPoint(string name)
@@ -95,6 +132,14 @@ namespace ZENLARIX.LandXml.Tests
 
             Assert.True(new LandXmlUpdater(input, output).Update(new ModifiedCollection(), XmlElement.WriteMethod.SaveXml));
             Assert.Equal(XmlDocumentText(input), XmlDocumentText(output));
+
+            input = Input(Commented);
+            m = EditedCommented(input);
+            edits = new ModifiedCollection();
+            edits.Add(new ModifiedElement(m.Points[1], ModifiedElement.Modification.Replace));
+            edits.Add(new ModifiedElement(m.Alignment, ModifiedElement.Modification.ReplaceHeader));
+            Assert.True(new LandXmlUpdater(input, output).Update(edits, XmlElement.WriteMethod.SaveXml));
+            CheckCommented(m, output);
         }
 
         static string XmlDocumentText(string path)
@@ -120,6 +165,14 @@ namespace ZENLARIX.LandXml.Tests
             CheckEdited(after);
             Assert.Equal(new[] { "RR Stringline Layer", "Empty", "RR Stringline Layer" }, after.Layers.XmlFeatureCollection.Select(f => f.Code));
             Assert.Empty(after.Layers.XmlFeatureCollection[2].XmlPropertyCollection);
+
+            input = Input(Commented);
+            m = EditedCommented(input);
+            bag = new ModificationsBag();
+            bag.ReplaceElement(m.Points[1]);
+            bag.ReplaceElementHeader(m.Alignment);
+            Assert.True(bag.Apply(new XmlTextReader(input), new XmlTextWriter(output, null), XmlElement.WriteMethod.SaveXml));
+            CheckCommented(m, output);
         }
 
         [Fact]
