@@ -347,6 +347,9 @@ namespace ZENLARIX.LandXml
                 _tunnelProfiles.Write(writer, method);
             }
 
+            // As in Save, the Viewer feature is rewritten from IsEnable, so a stale one read from
+            // the file cannot disable the exported alignment.
+            AddEnableProperty();
 
             // write <Feature>
             foreach (XmlFeature feature in _featureCollection)

@@ -74,6 +74,12 @@ namespace ZENLARIX.LandXml.Tests
             old = WrittenAndRead(old, XmlElement.WriteMethod.SaveXml);
             Assert.True(old.IsEnable);
             Assert.Empty(old.FeatureCollection);
+
+            // One the caller enabled again is exported, and reads back enabled.
+            s.Old.IsEnable = true;
+            old = WrittenAndRead(s.Old, XmlElement.WriteMethod.ExportXml);
+            Assert.True(old.IsEnable);
+            Assert.Empty(old.FeatureCollection);
         }
 
         [Fact]
