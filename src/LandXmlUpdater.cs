@@ -19,7 +19,8 @@ namespace ZENLARIX.LandXml
 			_reader.XmlResolver = null;
 			try
 			{
-                // A failure here is only logged, leaving _writer null for the later Update call.
+                // A failure here is only logged, leaving _writer null; the later Update call then
+                // returns false.
                 _writer = new XmlTextWriter(fileNameNew, null);
 				_writer.Formatting = Formatting.Indented;
 				_writer.Indentation = 1;
@@ -120,22 +121,36 @@ namespace ZENLARIX.LandXml
 								case ModifiedElement.Modification.Add:
 									// Additions are written as the last children of the target
 									// element, when its own end tag is reached; a self-closing
-									// target is opened and closed for them.
+									// target is opened and closed for them. A header replaced at
+									// the same place sorts after them and is written here instead
+									// of the original one.
 									List<ModifiedElement> added = recorded.FindAll(delegate(ModifiedElement m)
 									{
 										return m.LineNumber == ln && m.LinePosition == lp && m.ModificationType == ModifiedElement.Modification.Add;
 									});
+									ModifiedElement header = recorded.Find(delegate(ModifiedElement m)
+									{
+										return m.LineNumber == ln && m.LinePosition == lp && m.ModificationType == ModifiedElement.Modification.ReplaceHeader;
+									});
 									if (_reader.IsEmptyElement)
 									{
-										_writer.WriteStartElement(_reader.LocalName);
-										_writer.WriteAttributes(_reader, false);
+										if (header != null)
+											header.XmlElement.WriteHeader(_writer, method);
+										else
+										{
+											_writer.WriteStartElement(_reader.LocalName);
+											_writer.WriteAttributes(_reader, false);
+										}
 										foreach (ModifiedElement m in added)
 											m.XmlElement.Write(_writer, method);
 										_writer.WriteEndElement();
 									}
 									else
 									{
-										XmlUtils.WriteTag(_writer, _reader);
+										if (header != null)
+											header.XmlElement.WriteHeader(_writer, method);
+										else
+											XmlUtils.WriteTag(_writer, _reader);
 										pending[_reader.Depth] = added;
 									}
 									break;
@@ -230,10 +245,17 @@ namespace ZENLARIX.LandXml
 			    Log.Error(ex, "LandXmlUpdater.SaveWithoutModification");
                 return false;
             }
+			catch (Exception ex)
+			{
+				// Reached as well when the writer could not be created.
+				Log.Error(ex, "LandXmlUpdater.SaveWithoutModification");
+				return false;
+			}
             finally
 			{
 				_reader.Close();
-				_writer.Close();
+				if (_writer != null)
+					_writer.Close();
             }
             return true;
 

@@ -165,22 +165,35 @@ namespace ZENLARIX.LandXml {
 										// Added children, all those recorded for this parent, are
 										// queued by the parent's depth and written just before
 										// that parent's own end tag, so they become its last
-										// children.
+										// children. A header replaced at the same place sorts
+										// after them and is written here instead of the original.
 										Queue<XmlElement> queue = new Queue<XmlElement>();
+										XmlElement header = null;
 										foreach (ModificationBag item in recorded) {
 											if (item.LineNumber == actLine && item.LinePosition == actPosition && item.ModificationType == ModificationBag.Modification.Add) {
 												queue.Enqueue(item.XmlElement);
 											}
+											if (item.LineNumber == actLine && item.LinePosition == actPosition && item.ModificationType == ModificationBag.Modification.ReplaceHeader) {
+												header = item.XmlElement;
+											}
 										}
 										if (!reader.IsEmptyElement) {
-											XmlUtils.WriteTag(writer, reader);
+											if (header != null) {
+												header.WriteHeader(writer, method);
+											} else {
+												XmlUtils.WriteTag(writer, reader);
+											}
 											elementBefore[reader.Depth] = queue;
 										} else {
 											// A self-closing parent is opened as a full element
 											// here and closed after its new children.
-											writer.WriteStartElement(reader.LocalName);
-											if (reader.HasAttributes) {
-												writer.WriteAttributes(reader, false);
+											if (header != null) {
+												header.WriteHeader(writer, method);
+											} else {
+												writer.WriteStartElement(reader.LocalName);
+												if (reader.HasAttributes) {
+													writer.WriteAttributes(reader, false);
+												}
 											}
 											foreach (XmlElement elm in queue) {
 												elm.Write(writer, method);

@@ -91,6 +91,18 @@ namespace ZENLARIX.LandXml
                             writer.WriteString(reader.Value);
                             break;
 
+                        case XmlNodeType.CDATA:
+                            writer.WriteCData(reader.Value);
+                            break;
+
+                        case XmlNodeType.Comment:
+                            writer.WriteComment(reader.Value);
+                            break;
+
+                        case XmlNodeType.ProcessingInstruction:
+                            writer.WriteProcessingInstruction(reader.Name, reader.Value);
+                            break;
+
                         case XmlNodeType.Attribute:
                             break;
 
@@ -108,12 +120,15 @@ namespace ZENLARIX.LandXml
             catch (Exception ex)
             {
                 Log.Error(ex, "XmlElementAdder: CreateNewFile");
+                // The partial temp file is closed and deleted.
+                if (writer != null)
+                    writer.Close();
+                File.Delete(tempFileName);
                 return string.Empty;
             }
             finally
             {
-                // Both are closed even on failure; on failure the partial temp file is left on
-                // disk.
+                // Both are closed even on failure.
                 if (writer != null)
                     writer.Close();
                 if (reader != null)

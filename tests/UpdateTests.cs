@@ -125,10 +125,12 @@ namespace ZENLARIX.LandXml.Tests
             edits.Add(new ModifiedElement(m.Points[0], ModifiedElement.Modification.Replace));
             edits.Add(new ModifiedElement(m.Alignment, ModifiedElement.Modification.ReplaceHeader));
             edits.Add(new ModifiedElement(m.Points[1], ModifiedElement.Modification.Delete));
+            edits.Add(new ModifiedElement(new XmlFeature("added"), ModifiedElement.Modification.Add) { LineNumber = m.Alignment.LineNumber, LinePosition = m.Alignment.LinePosition });
             Assert.True(new LandXmlUpdater(input, output).Update(edits, XmlElement.WriteMethod.SaveXml));
             Model after = Model.Read(output);
             CheckEdited(after);
             Assert.Equal(2, after.Layers.XmlFeatureCollection.Count);
+            Assert.Equal("added", after.Alignment.FeatureCollection.Last().Code);   // added beside the renamed header
 
             Assert.True(new LandXmlUpdater(input, output).Update(new ModifiedCollection(), XmlElement.WriteMethod.SaveXml));
             Assert.Equal(XmlDocumentText(input), XmlDocumentText(output));
@@ -160,9 +162,11 @@ namespace ZENLARIX.LandXml.Tests
             bag.ReplaceElement(m.Points[0]);
             bag.ReplaceElementHeader(m.Alignment);
             bag.RemoveElement(m.Points[1]);
+            bag.AddElement(m.Alignment, new XmlFeature("added"));
             Assert.True(bag.Apply(new XmlTextReader(input), new XmlTextWriter(output, null), XmlElement.WriteMethod.SaveXml));
             Model after = Model.Read(output);
             CheckEdited(after);
+            Assert.Equal("added", after.Alignment.FeatureCollection.Last().Code);
             Assert.Equal(new[] { "RR Stringline Layer", "Empty", "RR Stringline Layer" }, after.Layers.XmlFeatureCollection.Select(f => f.Code));
             Assert.Empty(after.Layers.XmlFeatureCollection[2].XmlPropertyCollection);
 
@@ -193,6 +197,15 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Equal("inside", after.Layers.XmlFeatureCollection[1].XmlFeatureCollection.Single().Code);
             Assert.Equal(2, after.Layers.XmlFeatureCollection.Count);
             Assert.Equal(new[] { "A", "B", "C" }, after.Points.Select(p => p.Name));
+
+            // Comments and CDATA sections are copied, and a self-closing target is opened for its new child.
+            input = Input(Commented);
+            adder = new XmlElementAdder(Model.Read(input).Alignment);
+            adder.NewTagCollection.Add(new XmlFeature("first"));
+            string stub = @"<Alignment name=""Stub"" staStart=""0"" length=""0""";
+            XmlDocument expected = new XmlDocument();
+            expected.LoadXml(Commented.Replace(stub + "/>", stub + ">" + Sample.Written(w => adder.NewTagCollection[0].Write(w, XmlElement.WriteMethod.SaveXml)) + "</Alignment>"));
+            Assert.Equal(expected.OuterXml, XmlDocumentText(adder.CreateNewFile(input)));
         }
     }
 }
