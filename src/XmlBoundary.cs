@@ -170,17 +170,19 @@ namespace ZENLARIX.LandXml
 				{
                     case XmlIrregularLine.PntList2DTag:
 	                    // This advances to the text node that holds the coordinates. An empty
-	                    // point list element has no text node, so the loop runs on past it.
-	                    while ( XmlNodeType.Text != oNode.NodeType)
+	                    // point list element has no text node and adds no points.
+	                    while ( XmlNodeType.Text != oNode.NodeType && !oNode.IsEmptyElement && XmlNodeType.EndElement != oNode.NodeType)
 	                        oNode.Read();
+	                    if (XmlNodeType.Text != oNode.NodeType) break;
                         // The new points are appended to any already in the list, so several lists
                         // in one boundary form one polyline.
                         XmlUtils.GetPointCollection(Geometry.List, oNode.Value, false);
                     	oNode.Read();
 						break;
                     case XmlIrregularLine.PntList3DTag:
-                        while (XmlNodeType.Text != oNode.NodeType)
+                        while (XmlNodeType.Text != oNode.NodeType && !oNode.IsEmptyElement && XmlNodeType.EndElement != oNode.NodeType)
                             oNode.Read();
+                        if (XmlNodeType.Text != oNode.NodeType) break;
                         XmlUtils.GetPointCollection(Geometry.List, oNode.Value, true);
                         oNode.Read();
                         break;
@@ -224,6 +226,10 @@ namespace ZENLARIX.LandXml
                 points[i].Y = (int)properties.TransformY(p.Y);
                 i++;
             }
+
+            // A boundary read from an empty point list has nothing to fill.
+            if (points.Length == 0)
+                return;
 
             // The fill colour is chosen by type. Voids and islands are filled as separate
             // polygons, not cut out of the outer fill.

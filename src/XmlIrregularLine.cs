@@ -78,21 +78,23 @@ namespace ZENLARIX.LandXml
                         break;
                     case PntList2DTag:
                         // Advances to the text node holding the coordinate list; a list element
-                        // with no text would read past its end.
-                        while (oNode.NodeType != XmlNodeType.Text)
+                        // with no text, self-closing or empty, holds no points.
+                        while (oNode.NodeType != XmlNodeType.Text && !oNode.IsEmptyElement && oNode.NodeType != XmlNodeType.EndElement)
                         {
                             oNode.Read();
                         }
+                        if (oNode.NodeType != XmlNodeType.Text) break;
                         XmlUtils.GetPointCollection(Geometry.List, oNode.Value, false);
                         // Steps off the text node so the outer loop's Read continues after the
                         // list.
                         oNode.Read();
                         break;
                     case PntList3DTag:
-                        while (oNode.NodeType != XmlNodeType.Text)
+                        while (oNode.NodeType != XmlNodeType.Text && !oNode.IsEmptyElement && oNode.NodeType != XmlNodeType.EndElement)
                         {
                             oNode.Read();
                         }
+                        if (oNode.NodeType != XmlNodeType.Text) break;
                         XmlUtils.GetPointCollection(Geometry.List, oNode.Value, true);
                         oNode.Read();
                         break;
@@ -137,7 +139,7 @@ namespace ZENLARIX.LandXml
         {
             int i = 0;
 
-            // DrawLines needs at least two points; a line with fewer is not guarded here.
+            // DrawLines needs at least two points; a line with fewer draws no line.
             Point[] points = new Point[Geometry.List.Count];
             foreach (Point3D pt in Geometry.List)
             {
@@ -146,7 +148,8 @@ namespace ZENLARIX.LandXml
                 i++;
             }
             Pen pen = properties.GetPen(LGOColor);
-            g.DrawLines(pen, points);
+            if (points.Length > 1)
+                g.DrawLines(pen, points);
             base.Draw(g, properties);
         }
 

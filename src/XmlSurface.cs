@@ -116,12 +116,14 @@ namespace ZENLARIX.LandXml {
 						while (oNode.Read() && oNode.Name != XmlSurface.BreaklineTag) {
 							switch (oNode.Name) {
 								case "PntList2D":
-									while (oNode.NodeType != XmlNodeType.Text) oNode.Read();
+									while (oNode.NodeType != XmlNodeType.Text && !oNode.IsEmptyElement && oNode.NodeType != XmlNodeType.EndElement) oNode.Read();
+									if (oNode.NodeType != XmlNodeType.Text) break;
 									XmlUtils.GetPointCollection(breakLine.Geometry.List, oNode.Value, false);
 									oNode.Read();
 									break;
 								case "PntList3D":
-									while (oNode.NodeType != XmlNodeType.Text) oNode.Read();
+									while (oNode.NodeType != XmlNodeType.Text && !oNode.IsEmptyElement && oNode.NodeType != XmlNodeType.EndElement) oNode.Read();
+									if (oNode.NodeType != XmlNodeType.Text) break;
 									XmlUtils.GetPointCollection(breakLine.Geometry.List, oNode.Value, true);
 									oNode.Read();
 									break;

@@ -74,9 +74,10 @@ namespace ZENLARIX.LandXml
         internal static Point3D GetPoint(string sCoordinates)
         {
             sCoordinates = sCoordinates.Trim();	// string "      1002.2453       1000.1022" returns error in split()
-            // The split limit of 3 puts everything after the second space into the last item, so
-            // four values end up with "z w" in the elevation item and fail to parse.
-            string[] sCoords = sCoordinates.Split(new char[] { ' ' }, 3);
+            // Runs of spaces count as one. The split limit of 3 puts everything after the second
+            // value into the last item, so four values end up with "z w" in the elevation item and
+            // fail to parse.
+            string[] sCoords = sCoordinates.Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (sCoords.Length == 2)	// 2D
             {
                 // The file gives northing first, so the first value becomes Y and the second
@@ -102,13 +103,16 @@ namespace ZENLARIX.LandXml
             
             if (!oNode.IsEmptyElement)
             {
-                // The reader moves forward to the first text node, so a non-empty element with no
-                // text would read past its own end.
-                while (XmlNodeType.Text != oNode.NodeType) { oNode.Read(); }
-                point = GetPoint(oNode.Value);
-                // The reader steps past the text node so that the caller's loop picks up the
-                // closing tag next.
-                oNode.Read();
+                // The reader moves forward to the first text node, or to the element's end tag
+                // when it has no text, which leaves the point null.
+                while (XmlNodeType.Text != oNode.NodeType && XmlNodeType.EndElement != oNode.NodeType) { oNode.Read(); }
+                if (XmlNodeType.Text == oNode.NodeType)
+                {
+                    point = GetPoint(oNode.Value);
+                    // The reader steps past the text node so that the caller's loop picks up the
+                    // closing tag next.
+                    oNode.Read();
+                }
             }
             else
             {
@@ -135,8 +139,8 @@ namespace ZENLARIX.LandXml
         {
             sCoordinates = sCoordinates.Trim();	// string "      1002.2453       1000.1022" returns error in split()
             Point3D vertexPoint3d;
-            // String of multiple vertices are in N E Z order.
-            string[] sCoords = sCoordinates.Split(new char[] { ' ' });
+            // String of multiple vertices are in N E Z order; runs of spaces count as one.
+            string[] sCoords = sCoordinates.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             System.Collections.IEnumerator en = sCoords.GetEnumerator();
             while (en.MoveNext())
             {
@@ -164,7 +168,7 @@ namespace ZENLARIX.LandXml
         internal static Face GetFace(string sCoordinates)
         {
             sCoordinates = sCoordinates.Trim();	// string "      1002.2453       1000.1022" returns error in split()
-            string[] sCoords = sCoordinates.Split(new char[] { ' ' }, 3);
+            string[] sCoords = sCoordinates.Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (sCoords.Length == 3)
             {
                 // The first and second indexes are swapped, in the same way as northing and

@@ -74,6 +74,25 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Equal(4, ((XmlCoordGeom)s.Parcel.CoordGeomCollection[0]).GeometryCollection.Count);
             Assert.Equal(48, s.PlanFeature.LGOColor);     // DisplayAttributes LineColor 0xFF00FF, magenta
             Assert.Equal(48, ((XmlCoordGeom)s.PlanFeature.CoordGeomCollection[0]).GeometryCollection[0].LGOColor);
+
+            // Point lists without text hold no points and reading goes on after them; values may stand several spaces apart.
+            XmlGeometryCollection read = Sample.ReadElement(@"<CoordGeom><IrregularLine><PntList2D/></IrregularLine><IrregularLine><PntList3D></PntList3D></IrregularLine>
+  <Line><Start>1  2</Start><End>3 4</End></Line><IrregularLine><PntList2D>5  6   7 8</PntList2D></IrregularLine></CoordGeom>", "CoordGeom", r => new XmlCoordGeom(r)).GeometryCollection;
+            Assert.Equal(new[] { 0, 0, 2 }, read.Gets<XmlIrregularLine>().Select(l => l.Geometry.List.Count));
+            Assert.Equal("2 1 4 3", string.Join(" ", new[] { read.Find<XmlLine>().Geometry.PointStart, read.Find<XmlLine>().Geometry.PointEnd }.SelectMany(p => new[] { p.X, p.Y })));
+            XmlLine blank = Sample.ReadElement("<Line><Start> </Start><End>3 4</End></Line>", "Line", r => new XmlLine(r));
+            Assert.Null(blank.Geometry.PointStart);
+            Assert.Equal(4, blank.Geometry.PointEnd.X);
+            surface = EmptyLists();
+            Assert.Empty(surface.Boundaries.Single().Geometry.List);
+            Assert.Equal(new[] { 0, 2 }, surface.BreakLines.Select(l => l.Geometry.List.Count));
+        }
+
+        /// <summary>A surface whose boundary and first breakline have empty point lists.</summary>
+        internal static XmlSurface EmptyLists()
+        {
+            return Sample.ReadElement(@"<Surface name='s'><SourceData><Boundaries><Boundary bndType='outer'><PntList2D/></Boundary></Boundaries>
+  <Breaklines><Breakline><PntList2D></PntList2D></Breakline><Breakline><PntList3D>1 2 3 4 5 6</PntList3D></Breakline></Breaklines></SourceData></Surface>", "Surface", r => new XmlSurface(r));
         }
     }
 }
