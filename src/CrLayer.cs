@@ -100,9 +100,9 @@ namespace ZENLARIX.LandXml
         public CrLayer(CrLayer other)
             :this()
         {
-            // This copy throws if the source layer has a null name, unlike CrVertex, which checks
-            // for a null name.
-            m_Name = (string)other.Name.Clone();
+            // A null name is copied as null, as CrVertex does.
+            if (other.Name != null)
+                m_Name = (string)other.Name.Clone();
 
             if (other.CrVertexCollection != null)
             {

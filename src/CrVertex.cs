@@ -235,9 +235,9 @@ namespace ZENLARIX.LandXml
         /// <returns>A string expression of this vertex connection.</returns>
         public override string ToString()
         {
-            // This throws when either end is null, which includes every Continue connection
-            // because Front is null there.
-            return m_BackCrVertex.ToString() + "," + m_FrontCrVertex.ToString();
+            // A null end gives an empty name, so a Continue connection, whose Front is null,
+            // gives "B,".
+            return m_BackCrVertex + "," + m_FrontCrVertex;
         }
     }
 }

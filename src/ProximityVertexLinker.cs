@@ -41,9 +41,9 @@ namespace ZENLARIX.LandXml
                     }
                     else
                     {
-                        // An open left side starts at the first rear vertex right of the centre
-                        // line.
-                        if (sub.LeftBoundary == null && rearVertex.Offset > 0)
+                        // An open left side starts at the first rear vertex on the run's side of
+                        // the centre line.
+                        if (sub.LeftBoundary == null && Math.Sign(rearVertex.Offset) == Math.Sign(sub.SubCollection[0].Offset))
                         {
                             leftBoundaryIsFound = true;
                             if (!AreConnected(rearVertex, sub.RightBoundary, front.CrLayer))
@@ -228,8 +228,8 @@ namespace ZENLARIX.LandXml
         /// <returns>A collection of vertexes at the same distance, on the same direction and with the same sign</returns>
         private IList<CrVertex> FindNearests(CrVertex toVertex, IEnumerable<CrVertex> vertexCollection)
         {
-            // Returns the closest same-sign vertex first, followed by vertices within 0.0001 of
-            // the current minimum seen so far; an empty list if no vertex has the same sign.
+            // Returns the closest same-sign vertex first, followed by the others within 0.0001 of
+            // its distance; an empty list if no vertex has the same sign.
             double min = Double.MaxValue;
             double d;
             CrVertex closest = null;
@@ -241,6 +241,8 @@ namespace ZENLARIX.LandXml
                     d = Math.Abs(vertex.Offset - toVertex.Offset);
                     if (d < min)
                     {
+                        // Vertices as far as the former closest one are no longer nearest.
+                        nearests.Clear();
                         min = d;
                         closest = vertex;
                     }

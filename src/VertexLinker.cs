@@ -122,10 +122,11 @@ namespace ZENLARIX.LandXml
 				// backbreak of the rest of the linkage process as mentioned.
 				if (front.CrLayer == null)
 				{
-					_LinkingGap = true;
 					// With gaps allowed, the rear layer stays fixed, so the next present layer
-					// links back across the missing chainage while LinkingGap is still set.
-					if (_LinksDiscontinuousLayers || _CreateGaps) continue;
+					// links back across the missing chainage while LinkingGap is still set;
+					// without, nothing links across it and the next link is an ordinary one.
+					_LinkingGap = _LinksDiscontinuousLayers || _CreateGaps;
+					if (_LinkingGap) continue;
 				}
 				if (rear.CrLayer != null && front.CrLayer != null)
 				{

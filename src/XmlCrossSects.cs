@@ -273,17 +273,19 @@ namespace ZENLARIX.LandXml
                                 // is looked up in the last stored station, which is the previous
                                 // CrossSect because the current one is added only at its end tag.
                                 // The front vertex comes from the current layer. For example
-                                // "a,b,c,d" gives a→b and c→d. With an odd count, the second
-                                // MoveNext fails and Current is read past the end.
+                                // "a,b,c,d" gives a→b and c→d. With an odd count, the last entry
+                                // has no pair and is passed over, as is a pair naming a vertex
+                                // that is not found.
                                 while (itInter.MoveNext())
                                 {
                                     CrVertexConnection crVCntBK = new CrVertexConnection();
                                     // layerName, not currLayer.Name, is used here. It keeps the
                                     // name of the most recent CrossSectSurf start tag.
                                     crVCntBK.CrVertexBack = GetVertexInLastChainage(layerName, (string)itInter.Current, -1);
-                                    itInter.MoveNext();
+                                    if (!itInter.MoveNext()) break;
                                     crVCntBK.CrVertexFront = currLayer.GetCrVertex((string)itInter.Current);
-                                    crInter.Add(crVCntBK);
+                                    if (crVCntBK.CrVertexBack != null && crVCntBK.CrVertexFront != null)
+                                        crInter.Add(crVCntBK);
                                 }
                                 // Set the value
                                 currLayer.CrConnections.InterpolateCollection = crInter;
@@ -312,9 +314,10 @@ namespace ZENLARIX.LandXml
                                 {
                                     CrVertexConnection crVCntBK = new CrVertexConnection();
                                     crVCntBK.CrVertexBack = GetVertexInLastChainage(layerName, (string)itLink.Current, -1);
-                                    itLink.MoveNext();
+                                    if (!itLink.MoveNext()) break;
                                     crVCntBK.CrVertexFront = currLayer.GetCrVertex((string)itLink.Current);
-                                    crLink.Add(crVCntBK);
+                                    if (crVCntBK.CrVertexBack != null && crVCntBK.CrVertexFront != null)
+                                        crLink.Add(crVCntBK);
                                 }
                                 // Set the value
                                 currLayer.CrConnections.LinkCollection = crLink;
@@ -343,7 +346,8 @@ namespace ZENLARIX.LandXml
                                     CrVertexConnection crVCntBK = new CrVertexConnection();
                                     crVCntBK.CrVertexBack = GetVertexInLastChainage(layerName, (string)itCont.Current, -1);
                                     crVCntBK.CrVertexFront = null;
-                                    crContinue.Add(crVCntBK);
+                                    if (crVCntBK.CrVertexBack != null)
+                                        crContinue.Add(crVCntBK);
                                 }
                                 // Set the value
                                 currLayer.CrConnections.ContinueCollection = crContinue;
@@ -386,9 +390,9 @@ namespace ZENLARIX.LandXml
                 writer.WriteAttributeString(StaAttr, ToString(crChainage.Chainage));
                 foreach (CrLayer crLayer in crChainage.CrLayerCollection)
                 {
-                    // An empty export list means all layers are written. A non-empty list filters
-                    // by exact name.
-                    if (m_LayersToExportCollection.Count > 0 && !m_LayersToExportCollection.Contains(crLayer.Name))
+                    // On export, an empty export list means all layers are written. A non-empty list
+                    // filters by exact name. Saving writes every layer.
+                    if (method == XmlElement.WriteMethod.ExportXml && m_LayersToExportCollection.Count > 0 && !m_LayersToExportCollection.Contains(crLayer.Name))
                     {
                         continue;
                     }
@@ -672,8 +676,6 @@ namespace ZENLARIX.LandXml
                             foreach (CrVertexConnection cnt in crLayer.CrConnections.InterpolateCollection)
                             {
                                 cgLine = new XmlLine();
-                                // A back or front vertex that failed to resolve while reading is
-                                // null, and dereferencing it here throws.
                                 cgLine.Geometry.PointStart = cnt.CrVertexBack.Point;
                                 cgLine.Geometry.PointEnd = cnt.CrVertexFront.Point;
                                 cgList.Add(cgLine);

@@ -66,6 +66,34 @@ namespace ZENLARIX.LandXml.Tests
             Assert.True(Layer(sections, 1).HasConnections);
         }
 
+        static XmlCrossSects Read(params string[] stations)
+        {
+            string xml = "<CrossSects>";
+            for (int i = 0; i < stations.Length; i++)
+                xml += "<CrossSect sta='" + (i + 1) * 10 + "'><CrossSectSurf name='" + (stations[i] == null ? "b'><PntList2D>0 0" : "a'><PntList2D>" + stations[i]) + "</PntList2D></CrossSectSurf></CrossSect>";
+            return Sample.ReadElement(xml + "</CrossSects>", "CrossSects", r => new XmlCrossSects(r));
+        }
+
+        [Fact]
+        public void J7_RulesKeepToTheirSideAndAcrossGaps()
+        {
+            // The nearest free rear vertex takes the lone front vertex, past two equally far ones,
+            // and a run open to the left takes its partners on its own side of the centre line.
+            XmlCrossSects sections = Read("-2 0 0 0 3 0 3 0 4.5 0 8 0", "-2 0 0 0 5 0 8 0", "-3 0 0 0 8 0");
+            sections.Helper.AutoConnectRules.Add(new OffsetVertexLinker(0));
+            sections.Helper.AutoConnectRules.Add(new ProximityVertexLinker(0));
+            sections.Helper.AutoConnect();
+            Assert.Equal(new[] { "-2>-2", "0>0", "4.5>5", "8>8" }, Links(Layer(sections, 1)).OrderBy(l => l, System.StringComparer.Ordinal));
+            Assert.Equal(new[] { "-2>-3", "0>0", "8>8" }, Links(Layer(sections, 2)).OrderBy(l => l, System.StringComparer.Ordinal));
+
+            // Without gaps, a station missing the layer leaves the next two stations linked as usual.
+            sections = Read("-1 0 1 0", null, "-1 0 1 0", "-1 0 1 0");
+            sections.Helper.AutoConnectRules.Add(new OffsetVertexLinker(0) { CreateGaps = false });
+            sections.Helper.AutoConnect("a");
+            Assert.Empty(Links(Layer(sections, 2)));
+            Assert.Equal(new[] { "-1>-1", "1>1" }, Links(Layer(sections, 3)));
+        }
+
         [Fact]
         public void J7_ConnectionsOfOneLayer()
         {
@@ -77,6 +105,7 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Equal("a,b", c.InterpolateToString());
             Assert.Equal("a,x", c.LinkToString());
             Assert.Equal("x", c.ContinueToString());
+            Assert.Equal("x,", c.ContinueCollection[0].ToString());
             Assert.Equal("a,b", c.InterpolateCollection[0].ToString());
             Assert.Equal(2, c.GetConnections(x).Count);
             c.Disconnect(x, a);

@@ -64,6 +64,7 @@ namespace ZENLARIX.LandXml.Tests
             main.CrossSects.LayersToExportCollection.Add("Road");
             XmlAlignment exported = WrittenAndRead(main, XmlElement.WriteMethod.ExportXml);
             Assert.Equal(original.Where(l => !l.Contains(" Ground ")), Describe(exported));
+            Assert.Equal(original, Describe(WrittenAndRead(main, XmlElement.WriteMethod.SaveXml)));   // saving keeps every layer
             Assert.Null(WrittenAndRead(s.Old, XmlElement.WriteMethod.ExportXml));
 
             // A disabled alignment keeps one Viewer feature, and one enabled again loses it.
