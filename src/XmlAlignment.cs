@@ -251,20 +251,22 @@ namespace ZENLARIX.LandXml
                 prop.Pen.Color = oldSegmentColor;
             }
 
-            if (prop.XmlAlignment.Visibility != DrawPropertySegment.VisibilityFlags.None)
+            // An alignment without CoordGeom has no place for its name and start points.
+            if (prop.XmlAlignment.Visibility != DrawPropertySegment.VisibilityFlags.None && m_CoordGeomCollection.Count > 0)
             {
                 //Draw name and start points
                 XmlCoordGeom geom = (XmlCoordGeom)m_CoordGeomCollection[0];
                 Polyline polyline = (Polyline)geom.GetGeometry();
                 //Draw name
                 if ((prop.XmlAlignment.Visibility & DrawPropertySegment.VisibilityFlags.Name) ==
-                    DrawPropertySegment.VisibilityFlags.Name)
+                    DrawPropertySegment.VisibilityFlags.Name && polyline.PointStart != null)
                 {
                     int x = (int)prop.TransformX(polyline.PointStart.X);
                     int y = (int)prop.TransformY(polyline.PointStart.Y);
                     StringFormat sf = new StringFormat();
                     sf.Alignment = StringAlignment.Far;
                     g.DrawString(Name, prop.Font, Brushes.Black, x + 5, y + 5, sf);
+                    sf.Dispose();
                 }
                 //Draw the start point of each segment
                 if ((prop.XmlAlignment.Visibility & DrawPropertySegment.VisibilityFlags.StartSymbol) ==
@@ -545,8 +547,8 @@ namespace ZENLARIX.LandXml
         {
             if (other == null)
                 return false;
-            // Identity is the name alone; a null name throws here and in GetHashCode.
-            return Name.Equals(other.Name);
+            // Identity is the name alone.
+            return string.Equals(Name, other.Name);
         }
 
         /// <summary>
@@ -564,12 +566,12 @@ namespace ZENLARIX.LandXml
 
         public override int GetHashCode()
         {
-            return Name.GetHashCode();
+            return Name == null ? 0 : Name.GetHashCode();
         }
 
         public override string ToString()
         {
-            return Name.ToString();
+            return Name;
         }
 
         #endregion

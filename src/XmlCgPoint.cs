@@ -141,6 +141,7 @@ namespace ZENLARIX.LandXml
                 {
                     g.DrawString(this.Desc, prop.Font, System.Drawing.Brushes.Black, X - 5, Y + 5, strF);
                 }
+                strF.Dispose();
             }
         }
 

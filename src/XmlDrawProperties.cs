@@ -241,8 +241,9 @@ namespace ZENLARIX.LandXml
 			m_PenResalt = (Pen)other.PenResalt.Clone();	
 			m_Font = (Font)other.Font.Clone();	
 
-			m_TransformX = (TransformCoord)other.TransformX.Clone();
-			m_TransformY = (TransformCoord)other.TransformY.Clone();
+			// Transforms that were never set stay unset in the copy.
+			if (other.TransformX != null) m_TransformX = (TransformCoord)other.TransformX.Clone();
+			if (other.TransformY != null) m_TransformY = (TransformCoord)other.TransformY.Clone();
 		}
 
 		#region ICloneable Members

@@ -106,12 +106,12 @@ namespace ZENLARIX.LandXml
                 this.m_Code = (string)other.Code.Clone();
             if (other.Text != null)
                 this.m_Text = (string)other.Text.Clone();
-            // Properties are deep-cloned, but nested features are added by reference, so both
-            // features share the same child objects.
+            // Properties and nested features are deep-cloned, the nested ones with this copy as
+            // their parent.
             foreach (XmlProperty prop in other.XmlPropertyCollection)
                 this._propertyCollection.Add((XmlProperty)prop.Clone());
             foreach (XmlFeature feature in other.XmlFeatureCollection)
-                this._featureCollection.Add(feature);
+                this._featureCollection.Add(new XmlFeature(feature, this));
         }
 
         /// <summary>
@@ -232,11 +232,11 @@ namespace ZENLARIX.LandXml
         }
 
         /// <summary>
-        /// Equality compares codes only; throws when this code is null or when other is null.
+        /// Equality compares codes only; no feature equals null.
         /// </summary>
         public bool Equals(XmlFeature other)
         {
-            return m_Code.Equals(other.Code);
+            return other != null && string.Equals(m_Code, other.Code);
         }
     }
 

@@ -183,9 +183,10 @@ namespace ZENLARIX.LandXml
                 }
                 else
                 {
-                    // Decimal values go through Convert.ToInt32, which throws on non-numeric text
-                    // unlike the hex branch.
-                    value = Convert.ToInt32(property.Value);
+                    // Bad decimal text is skipped as well.
+                    int temp = 0;
+                    if (int.TryParse(property.Value, out temp))
+                        value = temp;
                 }
 
                 if (value != null)
@@ -221,12 +222,12 @@ namespace ZENLARIX.LandXml
 
         /// <summary>
         /// Hashes on the official id alone, which is consistent with Equals because equal objects
-        /// share that id.
+        /// share that id; all objects without one hash alike.
         /// </summary>
         public override int GetHashCode()
         {
             if (m_OfficialId == null)
-                return base.GetHashCode();
+                return 0;
 
             return m_OfficialId.GetHashCode();
         }

@@ -117,12 +117,12 @@ namespace ZENLARIX.LandXml
             }
 
             // The Name flag alone decides this; the None test is already implied by the Name flag
-            // check.
+            // check. A parcel with no CoordGeom has no place for its name.
             if (prop.XmlParcel.Visibility != DrawPropertySegment.VisibilityFlags.None
-                && (prop.XmlParcel.Visibility & DrawPropertySegment.VisibilityFlags.Name) == DrawPropertySegment.VisibilityFlags.Name)
+                && (prop.XmlParcel.Visibility & DrawPropertySegment.VisibilityFlags.Name) == DrawPropertySegment.VisibilityFlags.Name
+                && m_CoordGeomCollection.Count > 0)
             {
-                // The name is anchored at the first CoordGeom's top-left; a parcel with no
-                // CoordGeom throws here.
+                // The name is anchored at the first CoordGeom's top-left.
                 XmlCoordGeom parent = (XmlCoordGeom)m_CoordGeomCollection[0];
 
                 int x = (int)prop.TransformX(parent.GeometryCollection.BoundRect.Left);

@@ -173,6 +173,7 @@ namespace ZENLARIX.LandXml
                 StringFormat strFormat = new StringFormat();
                 strFormat.Alignment = StringAlignment.Far;
                 g.DrawString(Name, prop.Font, Brushes.Black, x + 5, y + 5, strFormat);
+                strFormat.Dispose();
             }
             if (_Selected != null)
             {
@@ -382,6 +383,8 @@ namespace ZENLARIX.LandXml
             // A three-PVI sliding window: pvi1 is the one handled, pvi0 and pvi2 give incoming and
             // outgoing grades. Output is a Segment sequence, not the PVIs themselves.
             XmlPVI pvi2 = null, pvi1 = null, pvi0 = null, pviNext = null;
+            // Nothing is left over from an earlier enumeration.
+            _LastPVI = null;
             foreach (XmlPVI pvi in PviCollection)
             {
                 pviNext = pvi;

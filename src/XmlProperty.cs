@@ -113,7 +113,7 @@ namespace ZENLARIX.LandXml
 
 		public bool Equals(XmlProperty other)
 		{
-			return m_Label.Equals(other.Label) && m_Value.Equals(other.Value);
+			return other != null && string.Equals(m_Label, other.Label) && string.Equals(m_Value, other.Value);
 		}
 		#endregion
 	}

@@ -50,6 +50,16 @@ namespace ZENLARIX.LandXml.Tests
             XmlSpiral spiralCopy = (XmlSpiral)spiral.Clone();
             Assert.Equal(XmlSpiral.SpiralType.clothoid, spiralCopy.SpiType);
             Assert.Equal(WriteTests.P(spiral.Geometry.ComputePointAlong(30)), WriteTests.P(spiralCopy.Geometry.ComputePointAlong(30)));
+
+            // Nested features are copied with the copy as their parent, and a layer without a name is copied too.
+            XmlFeature layers = new XmlFeature("RR Stringline Layers");
+            layers.AddFeature(new XmlFeature("RR Stringline Layer", layers)).AddProperty(new XmlProperty("name", "L1"));
+            XmlFeature layersCopy = (XmlFeature)layers.Clone();
+            XmlFeature nested = layersCopy.XmlFeatureCollection.Single();
+            Assert.NotSame(layers.XmlFeatureCollection[0], nested);
+            Assert.Same(layersCopy, nested.Parent);
+            Assert.Equal("L1", nested.XmlPropertyCollection.Single().Value);
+            Assert.Null(((CrLayer)new CrLayer().Clone()).Name);
         }
     }
 }

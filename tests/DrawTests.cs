@@ -62,6 +62,13 @@ namespace ZENLARIX.LandXml.Tests
                 Assert.True(Has(bitmap, prop, 540, 910, red));                           // breakline
                 Assert.True(Has(bitmap, prop, 760, 990, Color.FromArgb(0, 255, 0)));     // parcel
                 Assert.True(Has(bitmap, prop, 600, 1080, Color.FromArgb(255, 0, 255)));  // plan feature
+
+                // Labels of elements without geometry and lines without points are passed over.
+                prop.XmlAlignment.Visibility = prop.XmlParcel.Visibility = DrawPropertySegment.VisibilityFlags.Name;
+                new XmlAlignment { Name = "empty" }.Draw(g, prop);
+                new XmlParcel { Name = "empty" }.Draw(g, prop);
+                ReadTests.EmptyLists().Draw(g, (XmlDrawProperties)new XmlDrawProperties { TransformX = prop.TransformX, TransformY = prop.TransformY }.Clone());
+                Assert.NotNull(new XmlDrawProperties().Clone());
             }
         }
 

@@ -122,6 +122,9 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Null(feature.AddFeature(null));
             Assert.Equal(3, feature.XmlPropertyCollection.Count);
             Assert.Empty(feature.XmlFeatureCollection);
+            Assert.False(new XmlProperty().Equals(feature.XmlPropertyCollection[0]));
+            Assert.False(feature.XmlPropertyCollection[0].Equals(null));
+            Assert.False(new XmlFeature().Equals(feature));
         }
 
         [Fact]
