@@ -189,8 +189,13 @@ namespace ZENLARIX.LandXml
                         {
                             continue;
                         }
-                        // Search in child node the one where the value is
-                        while (oNode.Read() && XmlNodeType.Text != oNode.NodeType) { }
+                        // Search in child node the one where the value is; an element without
+                        // text stops at its end tag and holds no points.
+                        while (oNode.Read() && XmlNodeType.Text != oNode.NodeType && XmlNodeType.EndElement != oNode.NodeType) { }
+                        if (XmlNodeType.Text != oNode.NodeType)
+                        {
+                            continue;
+                        }
                         // Gets the Special points
                         Point3DCollection list = new Point3DCollection();
                         XmlUtils.GetPointCollection(list, oNode.Value, false);
@@ -223,7 +228,7 @@ namespace ZENLARIX.LandXml
                                     continue;
                                 }
                                 // Search in child node the one where the value is
-                                while (oNode.Read() && XmlNodeType.Text != oNode.NodeType) { }
+                                while (oNode.Read() && XmlNodeType.Text != oNode.NodeType && XmlNodeType.EndElement != oNode.NodeType) { }
                                 string strNames = oNode.Value;
                                 string[] arrNames = strNames.Split(',');
                                 // Log the warning when there are less elements in this line
@@ -263,7 +268,7 @@ namespace ZENLARIX.LandXml
                                     continue;
                                 }
                                 // Search in child node the one where the value is
-                                while (oNode.Read() && XmlNodeType.Text != oNode.NodeType) { }
+                                while (oNode.Read() && XmlNodeType.Text != oNode.NodeType && XmlNodeType.EndElement != oNode.NodeType) { }
                                 string strInter = oNode.Value;
                                 string[] arrInter = strInter.Split(',');
                                 // Invert the type --> (string --> int --> CrVertex)
@@ -301,7 +306,7 @@ namespace ZENLARIX.LandXml
                                     continue;
                                 }
                                 // Search in child node the one where the value is
-                                while (oNode.Read() && XmlNodeType.Text != oNode.NodeType) { }
+                                while (oNode.Read() && XmlNodeType.Text != oNode.NodeType && XmlNodeType.EndElement != oNode.NodeType) { }
                                 string strLink = oNode.Value;
                                 string[] arrLink = strLink.Split(',');
                                 // Invert the type --> (string --> int --> CrVertex)
@@ -333,7 +338,7 @@ namespace ZENLARIX.LandXml
                                     continue;
                                 }
                                 // Search in child node the one where the value is
-                                while (oNode.Read() && XmlNodeType.Text != oNode.NodeType) { }
+                                while (oNode.Read() && XmlNodeType.Text != oNode.NodeType && XmlNodeType.EndElement != oNode.NodeType) { }
                                 string strContinue = oNode.Value;
                                 string[] arrContinue = strContinue.Split(',');
                                 // Invert the type --> (string --> int --> CrVertex)

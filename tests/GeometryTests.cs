@@ -177,12 +177,14 @@ namespace ZENLARIX.LandXml.Tests
             Assert.Equal(2, layers.LayerCollection["Terrain"].VertexRightCount);
             Assert.Equal(1, layers.LayerCollection["Road"][40].CenterCount);
 
-            // A connection to a vertex the station before lacks, and an entry without its pair, are passed over.
+            // Lists without text hold nothing; a connection to a vertex the station before lacks, and an entry without its pair, are passed over.
             sections = Sample.ReadElement(@"<CrossSects>
-  <CrossSect sta='10'><CrossSectSurf name='a'><PntList2D>-1 0 1 0</PntList2D><Feature code='RR Vertex Name'>L,R</Feature></CrossSectSurf></CrossSect>
+  <CrossSect sta='10'><CrossSectSurf name='a'><PntList2D>-1 0 1 0</PntList2D><Feature code='RR Vertex Name'>L,R</Feature></CrossSectSurf>
+    <CrossSectSurf name='b'><PntList2D></PntList2D><Feature code='RR Vertex Name'></Feature></CrossSectSurf></CrossSect>
   <CrossSect sta='20'><CrossSectSurf name='a'><PntList2D>-1 0 1 0</PntList2D><Feature code='RR Vertex Name'>L,R</Feature>
     <Feature code='RR Vertex Connections'><Feature code='RR Vertex Interpolate'>L,L,X,R</Feature><Feature code='RR Vertex Link'>R,R,L</Feature></Feature></CrossSectSurf></CrossSect>
 </CrossSects>", "CrossSects", r => new XmlCrossSects(r));
+            Assert.Empty(sections.ChainageCollection[0].GetLayer("b").CrVertexCollection);
             CrConnections connections = sections.ChainageCollection[1].GetLayer("a").CrConnections;
             Assert.Equal("L,L", connections.InterpolateToString());
             Assert.Equal("R,R", connections.LinkToString());
