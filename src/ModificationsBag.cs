@@ -170,10 +170,12 @@ namespace ZENLARIX.LandXml {
 										Queue<XmlElement> queue = new Queue<XmlElement>();
 										XmlElement header = null;
 										foreach (ModificationBag item in recorded) {
-											if (item.LineNumber == actLine && item.LinePosition == actPosition && item.ModificationType == ModificationBag.Modification.Add) {
-												queue.Enqueue(item.XmlElement);
+											if (item.LineNumber != actLine || item.LinePosition != actPosition) {
+												continue;
 											}
-											if (item.LineNumber == actLine && item.LinePosition == actPosition && item.ModificationType == ModificationBag.Modification.ReplaceHeader) {
+											if (item.ModificationType == ModificationBag.Modification.Add) {
+												queue.Enqueue(item.XmlElement);
+											} else if (item.ModificationType == ModificationBag.Modification.ReplaceHeader) {
 												header = item.XmlElement;
 											}
 										}
