@@ -144,15 +144,15 @@ namespace ZENLARIX.LandXml
 				// attribute is absent.
 				m_Name = oNode.GetAttribute(NameAttr);
 
-                string vi = oNode.GetAttribute(BndTypeAttr);
+                string value = oNode.GetAttribute(BndTypeAttr);
                 // Parsing ignores case, but a value outside Outer, Void or Island makes Enum.Parse
                 // throw.
-                if (!String.IsNullOrEmpty(vi))
-                    _BoundaryType = (BoundaryType)Enum.Parse(typeof(BoundaryType), vi, true);
+                if (!String.IsNullOrEmpty(value))
+                    _BoundaryType = (BoundaryType)Enum.Parse(typeof(BoundaryType), value, true);
 
-                vi = oNode.GetAttribute(EdgeTrimAttr);
-                if (!String.IsNullOrEmpty(vi))
-                    _EdgeTrim = String.Equals(vi, "true", StringComparison.OrdinalIgnoreCase) ? true : false;
+                value = oNode.GetAttribute(EdgeTrimAttr);
+                if (!String.IsNullOrEmpty(value))
+                    _EdgeTrim = String.Equals(value, "true", StringComparison.OrdinalIgnoreCase) ? true : false;
 
 			}
 

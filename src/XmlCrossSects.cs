@@ -283,14 +283,14 @@ namespace ZENLARIX.LandXml
                                 // that is not found.
                                 while (itInter.MoveNext())
                                 {
-                                    CrVertexConnection crVCntBK = new CrVertexConnection();
+                                    CrVertexConnection connection = new CrVertexConnection();
                                     // layerName, not currLayer.Name, is used here. It keeps the
                                     // name of the most recent CrossSectSurf start tag.
-                                    crVCntBK.CrVertexBack = GetVertexInLastChainage(layerName, (string)itInter.Current, -1);
+                                    connection.CrVertexBack = GetVertexInLastChainage(layerName, (string)itInter.Current, -1);
                                     if (!itInter.MoveNext()) break;
-                                    crVCntBK.CrVertexFront = currLayer.GetCrVertex((string)itInter.Current);
-                                    if (crVCntBK.CrVertexBack != null && crVCntBK.CrVertexFront != null)
-                                        crInter.Add(crVCntBK);
+                                    connection.CrVertexFront = currLayer.GetCrVertex((string)itInter.Current);
+                                    if (connection.CrVertexBack != null && connection.CrVertexFront != null)
+                                        crInter.Add(connection);
                                 }
                                 // Set the value
                                 currLayer.CrConnections.InterpolateCollection = crInter;
@@ -317,12 +317,12 @@ namespace ZENLARIX.LandXml
                                 // vertex in this layer.
                                 while (itLink.MoveNext())
                                 {
-                                    CrVertexConnection crVCntBK = new CrVertexConnection();
-                                    crVCntBK.CrVertexBack = GetVertexInLastChainage(layerName, (string)itLink.Current, -1);
+                                    CrVertexConnection connection = new CrVertexConnection();
+                                    connection.CrVertexBack = GetVertexInLastChainage(layerName, (string)itLink.Current, -1);
                                     if (!itLink.MoveNext()) break;
-                                    crVCntBK.CrVertexFront = currLayer.GetCrVertex((string)itLink.Current);
-                                    if (crVCntBK.CrVertexBack != null && crVCntBK.CrVertexFront != null)
-                                        crLink.Add(crVCntBK);
+                                    connection.CrVertexFront = currLayer.GetCrVertex((string)itLink.Current);
+                                    if (connection.CrVertexBack != null && connection.CrVertexFront != null)
+                                        crLink.Add(connection);
                                 }
                                 // Set the value
                                 currLayer.CrConnections.LinkCollection = crLink;
@@ -348,11 +348,11 @@ namespace ZENLARIX.LandXml
                                 // the capacity is the full count rather than half.
                                 while (itCont.MoveNext())
                                 {
-                                    CrVertexConnection crVCntBK = new CrVertexConnection();
-                                    crVCntBK.CrVertexBack = GetVertexInLastChainage(layerName, (string)itCont.Current, -1);
-                                    crVCntBK.CrVertexFront = null;
-                                    if (crVCntBK.CrVertexBack != null)
-                                        crContinue.Add(crVCntBK);
+                                    CrVertexConnection connection = new CrVertexConnection();
+                                    connection.CrVertexBack = GetVertexInLastChainage(layerName, (string)itCont.Current, -1);
+                                    connection.CrVertexFront = null;
+                                    if (connection.CrVertexBack != null)
+                                        crContinue.Add(connection);
                                 }
                                 // Set the value
                                 currLayer.CrConnections.ContinueCollection = crContinue;
@@ -581,13 +581,13 @@ namespace ZENLARIX.LandXml
                 {
                     continue;
                 }
-                foreach (CrLayer v in crChainage.CrLayerCollection)
+                foreach (CrLayer crLayer in crChainage.CrLayerCollection)
                 {
-                    if (v.Name != layerName)
+                    if (crLayer.Name != layerName)
                     {
                         continue;
                     }
-                    foreach (CrVertex vertex in v.CrVertexCollection)
+                    foreach (CrVertex vertex in crLayer.CrVertexCollection)
                     {
                         cgPoint = new XmlCgPoint();
                         cgPoint.Geometry.X = vertex.Offset;
@@ -723,14 +723,14 @@ namespace ZENLARIX.LandXml
                     continue;
                 }
 
-                foreach (CrLayer v in crChainage.CrLayerCollection)
+                foreach (CrLayer crLayer in crChainage.CrLayerCollection)
                 {
-                    if (v.Name != layerName)
+                    if (crLayer.Name != layerName)
                     {
                         continue;
                     }
 
-                    foreach (CrVertex vertex in v.CrVertexCollection)
+                    foreach (CrVertex vertex in crLayer.CrVertexCollection)
                     {
                         // Only the first matching vertex in each station is renamed, and only in
                         // the first layer with that name. The return value counts stations
@@ -749,15 +749,15 @@ namespace ZENLARIX.LandXml
         }
         public void RenameLayerName(string oldName, string newName)
         {
-            foreach (CrChainage m_CrChainage in m_ChainageCollection)
+            foreach (CrChainage crChainage in m_ChainageCollection)
             {
-                foreach (CrLayer m_Layer in m_CrChainage.CrLayerCollection)
+                foreach (CrLayer crLayer in crChainage.CrLayerCollection)
                 {
                     // All layers with the old name are renamed. If newName is already in the name
                     // list, the list ends up holding it twice.
-                    if (m_Layer.Name == oldName)
+                    if (crLayer.Name == oldName)
                     {
-                        m_Layer.Name = newName;
+                        crLayer.Name = newName;
                     }
                 }
             }

@@ -123,10 +123,10 @@ namespace ZENLARIX.LandXml
                 && m_CoordGeomCollection.Count > 0)
             {
                 // The name is anchored at the first CoordGeom's top-left.
-                XmlCoordGeom parent = (XmlCoordGeom)m_CoordGeomCollection[0];
+                XmlCoordGeom coordGeom = (XmlCoordGeom)m_CoordGeomCollection[0];
 
-                int x = (int)prop.TransformX(parent.GeometryCollection.BoundRect.Left);
-                int y = (int)prop.TransformY(parent.GeometryCollection.BoundRect.Top);
+                int x = (int)prop.TransformX(coordGeom.GeometryCollection.BoundRect.Left);
+                int y = (int)prop.TransformY(coordGeom.GeometryCollection.BoundRect.Top);
 
                 g.DrawString(Name, prop.Font, Brushes.Black, x + 5, y + 5);
             }

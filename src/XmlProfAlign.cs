@@ -443,9 +443,9 @@ namespace ZENLARIX.LandXml
                     // The deflection angle between grades; the tangent length R·tan(Δ/2) is stored
                     // as the segment length and projected onto chainage per side.
                     delta = Math.Abs(Math.Atan(slope0) - Math.Atan(slope1));
-                    double angleDelta = Math.Abs(theCurve.Radius * Math.Tan(delta * 0.5));
-                    double xDist0 = angleDelta * Math.Cos(Math.Atan(slope0));
-                    double xDist1 = angleDelta * Math.Cos(Math.Atan(slope1));
+                    double tangentLength = Math.Abs(theCurve.Radius * Math.Tan(delta * 0.5));
+                    double xDist0 = tangentLength * Math.Cos(Math.Atan(slope0));
+                    double xDist1 = tangentLength * Math.Cos(Math.Atan(slope1));
 
                     double cStationStart = theCurve.Station - xDist0;
                     double cHeightStart = theCurve.Height - xDist0 * slope0;
@@ -465,7 +465,7 @@ namespace ZENLARIX.LandXml
                     // GetHeightAtChainage.
                     double radius = (slope1 - slope0 < 0 ? -1 : 1) *
                                       Math.Abs(theCurve.Radius);
-                    yield return new Segment(cStationStart, cHeightStart, angleDelta, slope0, slope1, radius, double.NaN);
+                    yield return new Segment(cStationStart, cHeightStart, tangentLength, slope0, slope1, radius, double.NaN);
                     double cStationEnd = theCurve.Station + xDist1;
                     double cHeightEnd = theCurve.Height + xDist1 * slope1;
                     _LastPVI = new Segment(cStationEnd, cHeightEnd, double.NaN, slope1);

@@ -166,7 +166,7 @@ namespace ZENLARIX.LandXml {
 
 		public override void WriteHeader(XmlTextWriter writer, WriteMethod method)
 		{
-			WriteAlignmentTag(writer);
+			WriteSurfaceTag(writer);
 		}
 
 		public override void Draw(Graphics g, XmlDrawProperties properties)
@@ -191,7 +191,7 @@ namespace ZENLARIX.LandXml {
 			return this.m_Definition.GetGeometry();
 		}
 
-		private void WriteAlignmentTag(XmlTextWriter writer)
+		private void WriteSurfaceTag(XmlTextWriter writer)
 		{
 			writer.WriteStartElement(SurfaceTag);
 
