@@ -106,7 +106,7 @@ namespace ZENLARIX.LandXml
         }
 
         protected XmlGeometry(XmlGeometry other)
-            : base((XmlElement)other)
+            : base(other)
         {
             if (other.Name != null)
                 m_Name = (string)other.Name.Clone();

@@ -116,7 +116,6 @@ namespace ZENLARIX.LandXml
             // find nearest geometry
             if (typeof(T) == typeof(XmlCgPoint))
             {   // TunnelBaseHole/FirstBore/CgPoint
-                Point3D pnt2D = new Point3D(x, y);
                 foreach (XmlCgPoint oXmlPnt in Gets<XmlCgPoint>())
                 {
                     if (oXmlPnt.GetGeometry() is Point3D)
@@ -124,7 +123,7 @@ namespace ZENLARIX.LandXml
                         Point3D oPnt2D = (Point3D)oXmlPnt.GetGeometry();
                         // Only a strictly smaller distance wins, so on a tie the earlier item in
                         // the list is kept.
-                        double d = oPnt2D.ClosestDistance(pnt2D, true);
+                        double d = oPnt2D.ClosestDistance(Pnt, true);
                         if (d < offsetClosest)
                         {
                             offsetClosest = d;
@@ -137,18 +136,17 @@ namespace ZENLARIX.LandXml
             {   // Alignment/TunnelBaseCl/[Spiral] (DeflectionAngle|Radius|RadiusChange)
                 foreach (T oT in Gets<T>())
                 {
-                    XmlGeometry oXmlGeometry = (XmlGeometry)oT;
                     // Items whose geometry is not an ISegment are skipped and never returned.
-                    if (oXmlGeometry.GetGeometry() is ISegment)
+                    if (oT.GetGeometry() is ISegment)
                     {
                         Point3D ptProj;
-                        ((ISegment)oXmlGeometry.GetGeometry()).ProjectPoint(out ptProj, out dProjStationOffset, out dOffset, Pnt);
+                        ((ISegment)oT.GetGeometry()).ProjectPoint(out ptProj, out dProjStationOffset, out dOffset, Pnt);
                         // The offset from ProjectPoint is compared as returned, with no absolute
                         // value taken, so a negative offset would rank as nearer.
                         if (dOffset < offsetClosest)
                         {
                             offsetClosest = dOffset;
-                            ret = oXmlGeometry as T;
+                            ret = oT;
                         }
                     }
                 }
@@ -166,7 +164,7 @@ namespace ZENLARIX.LandXml
             // Returns the first match in list order, which includes subclasses of T.
             foreach (XmlGeometry oT in this.List)
             {
-                T oTX = (T)(oT as T);
+                T oTX = oT as T;
                 if (oTX != null)
                 {
                     return oTX;
@@ -197,7 +195,7 @@ namespace ZENLARIX.LandXml
         {
             foreach (XmlGeometry oT in this.List)
             {
-                T oTX = (T)(oT as T);
+                T oTX = oT as T;
                 if (oTX != null)
                 {
                     yield return oTX;

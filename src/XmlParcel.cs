@@ -47,7 +47,7 @@ namespace ZENLARIX.LandXml
         /// source parcel.
         /// </summary>
         public XmlParcel(XmlParcel other)
-            : base((XmlGeometry)other)
+            : base(other)
         {
             if (other.CoordGeomCollection != null)
                 m_CoordGeomCollection = (XmlGeometryCollection)other.CoordGeomCollection.Clone();

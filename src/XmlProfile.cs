@@ -29,7 +29,7 @@ namespace ZENLARIX.LandXml
         }
 
         public XmlProfile(XmlProfile other)
-            : base((XmlSegment)other)
+            : base(other)
         {
             if (other.ProfAlignCollection != null)
                 _ProfAlignCollection = (XmlGeometryCollection)other.ProfAlignCollection.Clone();

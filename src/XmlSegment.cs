@@ -38,7 +38,7 @@ namespace ZENLARIX.LandXml
         }
 
         protected XmlSegment(XmlSegment other)
-            : base((XmlGeometry)other)
+            : base(other)
         {
             m_StaStart = other.StaStart;
         }

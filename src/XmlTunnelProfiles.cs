@@ -56,7 +56,7 @@ namespace ZENLARIX.LandXml
         }
 
         public XmlTunnelProfiles(XmlTunnelProfiles other)
-            : base((XmlGeometry)other)
+            : base(other)
         {
             _tunnelModel = (TunnelEditor.DesignModel)other.TunnelModel.Clone();
         }
