@@ -71,10 +71,9 @@ namespace ZENLARIX.LandXml
         /// </summary>
         public bool Equals(ModificationBag other)
         {
-            bool res = (!(_lineNumber != other.LineNumber || 
+            return !(_lineNumber != other.LineNumber || 
                 _linePosition != other.LinePosition || 
-                _modificationType != other._modificationType));
-            return res;
+                _modificationType != other._modificationType);
         }
 
         #endregion

@@ -152,7 +152,7 @@ namespace ZENLARIX.LandXml
 
                 value = oNode.GetAttribute(EdgeTrimAttr);
                 if (!String.IsNullOrEmpty(value))
-                    _EdgeTrim = String.Equals(value, "true", StringComparison.OrdinalIgnoreCase) ? true : false;
+                    _EdgeTrim = String.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
 
 			}
 
@@ -265,16 +265,14 @@ namespace ZENLARIX.LandXml
         #region IComparable
         int IComparable<XmlBoundary>.CompareTo(XmlBoundary other)
         {
-            XmlBoundary other_as = other; // CompareTo.
-
-            if (other_as != null)
+            if (other != null)
             {
                 // The ordering is Outer, then Void, then Island. Items of the same type compare
                 // equal, so their relative order after sorting is not fixed.
                 switch (this.BndType)
                 {
                     case XmlBoundary.BoundaryType.Outer:
-                        if (other_as.BndType == BoundaryType.Outer)
+                        if (other.BndType == BoundaryType.Outer)
                         {
                             return 0;
                         }
@@ -283,7 +281,7 @@ namespace ZENLARIX.LandXml
                             return -1;
                         }
                     case XmlBoundary.BoundaryType.Void:
-                        switch (other_as.BndType)
+                        switch (other.BndType)
                         {
                             case XmlBoundary.BoundaryType.Outer:
                                 return 1;
@@ -296,7 +294,7 @@ namespace ZENLARIX.LandXml
                                 return 0;
                         }
                     case XmlBoundary.BoundaryType.Island:
-                        if (other_as.BndType == BoundaryType.Island)
+                        if (other.BndType == BoundaryType.Island)
                             return 0;
                         else
                             return 1;

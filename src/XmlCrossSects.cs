@@ -97,7 +97,7 @@ namespace ZENLARIX.LandXml
             {
                 // GetRange gives a new list, so editing the copy's name lists does not change the
                 // source. The vertices are cloned through CrChainage.Clone.
-                m_LayersToExportCollection = other.LayersToExportCollection.GetRange(0, other.LayersToExportCollection.Count); ;
+                m_LayersToExportCollection = other.LayersToExportCollection.GetRange(0, other.LayersToExportCollection.Count);
             }
             if (other.LayerNameCollection != null)
             {

@@ -238,8 +238,7 @@ namespace ZENLARIX.LandXml
                 // last line
                 if (lastPVI != null && lastPVI.SegmentType == Segment.Kind.Straight)
                 {
-                    ISegment s = null;
-                    s = lastPVI.GetGeometry();
+                    ISegment s = lastPVI.GetGeometry();
                     if (s != null)
                     {
                         polyline.Add(s);
@@ -382,15 +381,14 @@ namespace ZENLARIX.LandXml
         {
             // A three-PVI sliding window: pvi1 is the one handled, pvi0 and pvi2 give incoming and
             // outgoing grades. Output is a Segment sequence, not the PVIs themselves.
-            XmlPVI pvi2 = null, pvi1 = null, pvi0 = null, pviNext = null;
+            XmlPVI pvi2 = null, pvi1 = null, pvi0 = null;
             // Nothing is left over from an earlier enumeration.
             _LastPVI = null;
             foreach (XmlPVI pvi in PviCollection)
             {
-                pviNext = pvi;
                 pvi0 = pvi1;
                 pvi1 = pvi2;
-                pvi2 = pviNext;
+                pvi2 = pvi;
                 if (pvi1 == null)
                 {
                     continue;
@@ -409,8 +407,8 @@ namespace ZENLARIX.LandXml
                     double slopeOut = ComputeSlope(pvi1, pvi2);
                     // PVIs in constants.dat can be at the same location as the curve start
                     // we need to account for that 
-                    double curveStart = theCurve.Station - (theCurve.Length * 0.5); ;
-                    double elevationCurveStart = theCurve.Height - (theCurve.Length * 0.5) * slopeIn; ;
+                    double curveStart = theCurve.Station - (theCurve.Length * 0.5);
+                    double elevationCurveStart = theCurve.Height - (theCurve.Length * 0.5) * slopeIn;
                     // K = L / (g2 - g1). E.g. L = 100 with grades 0.02 then -0.03 gives K = -2000,
                     // a crest. Equal grades divide by zero.
                     double parameter = theCurve.Length / (slopeOut - slopeIn);

@@ -25,10 +25,8 @@ namespace ZENLARIX.LandXml
                     return f.Code == codeFeature;
                 }
             );
-            
-            if (featureTest != null ) { return featureTest; }
 
-            return null;
+            return featureTest;
         }
 
         /// <summary>
@@ -66,9 +64,7 @@ namespace ZENLARIX.LandXml
                 }
             );
 
-            if (propertyTest != null) { return propertyTest; }
-
-            return  null;
+            return propertyTest;
         }
 
         internal static Point3D GetPoint(string sCoordinates)
